@@ -47,11 +47,15 @@ public class GeneratedTileData
     {
         if (tileObjectContainer != null) Object.Destroy(tileObjectContainer.gameObject);
         if (secretContainer != null) Object.Destroy(secretContainer.gameObject);
+        // Dropped so the generator builds into new containers instead of ones about to go.
+        tileObjectContainer = null;
+        secretContainer = null;
     }
 
     public void DestroyGeneratedColliders()
     {
         if (colliderContainer != null) Object.Destroy(colliderContainer.gameObject);
+        colliderContainer = null;
     }
 
 }

@@ -123,7 +123,7 @@ public class LevelButtonSpawner : MonoBehaviour
 
 	void OnDisable ()
 	{
-		PlayerData.RemoveFromAfterFacebookLogin(UnlockLevels);
+		PlayerData.RemoveFromAfterAllLogins(UnlockLevels);
 		PlayerData.RemoveFromAfterFacebookLogin(GetLevelProgressLeaderboards);
 		PlayerData.RemoveFromAfterLogout(DisableAvatars);
 	}

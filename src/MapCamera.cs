@@ -3,8 +3,13 @@ using UnityEngine;
 /// <summary>
 /// A script for controlling the Camera on the main menu.
 /// </summary>
-public class MenuCamera : MonoBehaviour
+public class MapCamera : MonoBehaviour
 {
+    /// <summary>
+    /// The map camera of the loaded main menu.
+    /// </summary>
+    public static MapCamera instance;
+
 
     /// <summary>
     /// Speed the camera will lerp to its desired position at the beginning.
@@ -110,6 +115,19 @@ public class MenuCamera : MonoBehaviour
 	/// Starting touch positions for mobile. Only first two are used.
 	/// </summary>
 	private Vector2[] _touchStartPositions;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    /// <summary>
+    /// Moves the camera's target along z, for example onto a level button.
+    /// </summary>
+    public void SetTargetZ(float z)
+    {
+        _target.z = z;
+    }
 
     /// <summary>
     /// Logic for the camera

@@ -1,0 +1,18 @@
+// Stand-in for the Facebook SDK's AccessToken: the logged-in user's id and token.
+namespace Facebook.Unity
+{
+	public class AccessToken
+	{
+		/// <summary>The token of the logged-in user, null when nobody is logged in.</summary>
+		public static AccessToken CurrentAccessToken { get; internal set; }
+
+		public string TokenString { get; private set; }
+		public string UserId { get; private set; }
+
+		public AccessToken(string tokenString, string userId)
+		{
+			TokenString = tokenString;
+			UserId = userId;
+		}
+	}
+}

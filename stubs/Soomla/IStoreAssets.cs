@@ -1,0 +1,12 @@
+// Stand-in for Soomla's IStoreAssets: the catalogue the game declares and hands to SoomlaStore.
+namespace Soomla.Store
+{
+	public interface IStoreAssets
+	{
+		int GetVersion();
+		VirtualCurrency[] GetCurrencies();
+		VirtualCurrencyPack[] GetCurrencyPacks();
+		VirtualGood[] GetGoods();
+		VirtualCategory[] GetCategories();
+	}
+}

@@ -1,0 +1,41 @@
+// Helper of the service stand-ins (Soomla, Google Mobile Ads), not a library class: runs the answers
+// that the real services deliver asynchronously on the next frame, from a hidden driver object.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Soomla
+{
+	internal static class NextFrame
+	{
+		static readonly List<Action> pending = new List<Action>();
+		static GameObject driver;
+
+		public static void Run(Action action)
+		{
+			pending.Add(action);
+			if(driver == null)
+			{
+				driver = new GameObject("~ServiceAnswers");
+				driver.AddComponent<NextFrameDriver>();
+				UnityEngine.Object.DontDestroyOnLoad(driver);
+			}
+		}
+
+		internal static void RunPending()
+		{
+			Action[] due = pending.ToArray();
+			pending.Clear();
+			foreach(Action action in due)
+				action();
+		}
+	}
+
+	internal class NextFrameDriver : MonoBehaviour
+	{
+		void Update()
+		{
+			NextFrame.RunPending();
+		}
+	}
+}
