@@ -14,7 +14,7 @@ public class IAPMenuMoves : Menu
 	public void SetPrices (int timesBought)
 	{
 		// Price doubles with each purchase: 0 bought costs 4 gems, 1 costs 8, 2 costs 16.
-		_price = (int)Mathf.Pow(2, 1 + timesBought);
+		_price = (int)Mathf.Pow(2, 2 + timesBought);
 		priceText.text = _price.ToString();
 		// The ad offer appears only before the first purchase of moves this way.
 		adButton.gameObject.SetActive(timesBought == 0);
