@@ -161,10 +161,18 @@ namespace Example
 			throw new ArgumentException(go.name + " has no public " + method + " taking " + count + " argument(s)");
 		}
 
-		/// <summary>The loaded level, then each shown menu with the texts it shows.</summary>
+		/// <summary>The loaded level and the map's level buttons, then each shown menu with the texts it shows.</summary>
 		public static void PrintScreen(TextWriter output)
 		{
 			output.WriteLine("== screen: " + Application.loadedLevelName);
+			if (MainMenuManager.instance != null && MainMenuManager.instance.levelButtonSpawner.IsInitialized())
+			{
+				LevelButton[] buttons = MainMenuManager.instance.levelButtonSpawner.levelButtons;
+				int unlocked = 0;
+				foreach (LevelButton button in buttons)
+					unlocked += button.GetComponent<TapCollider>().tapCollider.enabled ? 1 : 0;
+				output.WriteLine("level buttons: " + buttons.Length + ", unlocked: " + unlocked);
+			}
 			foreach (Menu menu in Object.FindObjectsOfType<Menu>())
 			{
 				if (!menu.isShown)

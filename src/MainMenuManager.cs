@@ -17,19 +17,19 @@ public class MainMenuManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The first visit shows the main menu and, once the buttons are laid out, points the map camera
-	/// at the last level played. Later visits show the map menu and the social HUD; the button
-	/// spawner then focuses the level just played.
+	/// The social HUD shows over the map's menus. The first visit shows the main menu and, once the
+	/// buttons are laid out, points the map camera at the last level played. Later visits show the
+	/// map menu; the button spawner then focuses the level just played.
 	/// </summary>
 	IEnumerator Start()
 	{
 		while (MenuManager.instance == null)
 			yield return null;
 
+		MenuManager.instance.socialHUD.Show();
 		if (MenuManager.instance.mainMenu.alreadyShown)
 		{
 			MenuManager.instance.mapMenu.Show();
-			MenuManager.instance.socialHUD.Show();
 			yield break;
 		}
 
