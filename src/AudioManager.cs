@@ -128,6 +128,7 @@ public class AudioManager : MonoBehaviour {
 
 		// The raw slider value is saved even when muted, including the 0 written by MuteMusic.
 		PlayerPrefs.SetFloat("MusicVolume", _musicVolume);
+		PlayerPrefs.SetInt("MusicMuted", _musicMuted ? 1 : 0);
 		PlayerPrefs.Save();
 	}
 
@@ -150,6 +151,7 @@ public class AudioManager : MonoBehaviour {
 			mainMixer.SetFloat("SoundVolume", GetVolume(0, _minVolumeLog, _maxVolumeLog));
 		}
 		PlayerPrefs.SetFloat("SoundVolume", _soundVolume);
+		PlayerPrefs.SetInt("SoundMuted", _soundMuted ? 1 : 0);
 		PlayerPrefs.Save();
 	}
 	public float GetSoundVolume() {

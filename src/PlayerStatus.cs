@@ -103,7 +103,7 @@ public class PlayerStatus : MonoBehaviour
 	{
 		BonusPerRound.ValueShotSettings next = new BonusPerRound.ValueShotSettings();
 		bool found = false;
-		foreach(BonusPerRound.ValueShotSettings shot in ValueShots())
+		foreach(BonusPerRound.ValueShotSettings shot in bonusPerRound.valueShots)
 		{
 			if(!shot.HasBeenMet(this) && (!found || shot.triggerAmount < next.triggerAmount))
 			{
@@ -128,23 +128,11 @@ public class PlayerStatus : MonoBehaviour
 
 	#region Private Methods
 
-	/// <summary>
-	/// Unity fills serialized arrays; one built in code may leave them unset.
-	/// </summary>
-	BonusPerRound.ValueShotSettings[] ValueShots()
-	{
-		if(bonusPerRound == null || bonusPerRound.valueShots == null)
-		{
-			return new BonusPerRound.ValueShotSettings[0];
-		}
-		return bonusPerRound.valueShots;
-	}
-
 	bool GetBestValueShot(out BonusPerRound.ValueShotSettings best)
 	{
 		best = new BonusPerRound.ValueShotSettings();
 		bool found = false;
-		foreach(BonusPerRound.ValueShotSettings shot in ValueShots())
+		foreach(BonusPerRound.ValueShotSettings shot in bonusPerRound.valueShots)
 		{
 			if(shot.HasBeenMet(this) && (!found || shot.triggerAmount > best.triggerAmount))
 			{
@@ -170,10 +158,6 @@ public class PlayerStatus : MonoBehaviour
 	/// </summary>
 	void ShowCombo(Sprite shotSprite, int count)
 	{
-		if(comboText == null)
-		{
-			return;
-		}
 		count = Mathf.Min(count, 99);
 
 		if(shotSprite != null)
@@ -207,10 +191,6 @@ public class PlayerStatus : MonoBehaviour
 
 	void HideCombo()
 	{
-		if(comboText == null)
-		{
-			return;
-		}
 		comboText.comboImage.enabled = false;
 		comboText.xImage.enabled = false;
 		comboText.firstDigit.enabled = false;

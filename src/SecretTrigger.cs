@@ -32,19 +32,12 @@ public class SecretTrigger : MonoBehaviour
 
 		secretContainer.SetActive(true);
 
-		Level level = LevelManager.instance.level;
-		if(level.generatedTileData.hideWhenSecretFound != null)
+		foreach(GameObject piece in LevelManager.instance.level.generatedTileData.hideWhenSecretFound)
 		{
-			foreach(GameObject piece in level.generatedTileData.hideWhenSecretFound)
-			{
-				if(piece != null)
-				{
-					piece.SetActive(false);
-				}
-			}
+			piece.SetActive(false);
 		}
 
-		foreach(Wall wall in level.GetComponentsInChildren<Wall>())
+		foreach(Wall wall in FindObjectsOfType<Wall>())
 		{
 			if(wall.hideWhenSecretFound)
 			{

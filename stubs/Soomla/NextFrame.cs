@@ -1,4 +1,4 @@
-// Helper of the service stand-ins (Soomla, Google Mobile Ads), not a library class: runs the answers
+// Helper of the service stand-ins (Soomla, Google Mobile Ads, GameSparks), not a library class: runs the answers
 // that the real services deliver asynchronously on the next frame, from a hidden driver object.
 using System;
 using System.Collections.Generic;
@@ -13,13 +13,15 @@ namespace Soomla
 
 		public static void Run(Action action)
 		{
-			pending.Add(action);
 			if(driver == null)
 			{
+				// A new driver means a new game (Host.Reset): answers meant for the old one are dropped.
+				pending.Clear();
 				driver = new GameObject("~ServiceAnswers");
 				driver.AddComponent<NextFrameDriver>();
 				UnityEngine.Object.DontDestroyOnLoad(driver);
 			}
+			pending.Add(action);
 		}
 
 		internal static void RunPending()

@@ -1,6 +1,6 @@
 // Stand-in for the GameSparks SDK's GameSparksWebSocket: an in-process socket. Open reports opened
 // at once; Send hands the message to Server (request JSON in, reply JSON out) and passes its reply
-// back through the message callback on the caller's thread.
+// back through the message callback on the next frame, as a reply over the network comes later.
 using System;
 using GameSparks.Core;
 
@@ -46,7 +46,7 @@ namespace GameSparks.Platforms
 			}
 			string reply = Server(message);
 			if (reply != null)
-				messageReceived(reply);
+				Soomla.NextFrame.Run(() => messageReceived(reply));
 		}
 
 		public void Close()

@@ -1,0 +1,179 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 20: the level's PanZoomCamera and the map's MapCamera.</summary>
+public class CameraTests : GameTest
+{
+	static PanZoomCamera Cam { get { return LevelManager.instance.panZoomCamera; } }
+
+	static void Near(float expected, float actual, float tol = 0.05f)
+	{
+		Assert.InRange(actual, expected - tol, expected + tol);
+	}
+
+	static Touch T(float x, float y, int taps = 1)
+	{
+		return new Touch { position = new Vector2(x, y), tapCount = taps };
+	}
+
+	/// <summary>Sets the touches for one frame.</summary>
+	static void Frame(params Touch[] touches)
+	{
+		Input.SetTouches(touches);
+		Host.Frame();
+	}
+
+	static void Level()
+	{
+		ToMap();
+		PlayLevel(0);
+		Wait(3);
+	}
+
+	[Fact]
+	public void LevelCamera()
+	{
+		ToMap();
+		Tap("LevelButton0");
+		Wait(1);
+		Tap("LevelButton0");
+		Wait(1);
+		// The round trip runs along the camera spline, from (50, 0, 40) to (10, 0, 10).
+		Assert.Equal(new Vector3(50, 0, 40), Cam.GetTarget());
+		Wait(3);
+		Assert.InRange(Cam.GetTarget().x, 11, 49);
+		Wait(4);
+		Vector3 ball = LevelManager.instance.player.transform.position;
+		Assert.Equal(ball + new Vector3(0, 0, 2), Cam.GetTarget());
+		Assert.Equal(Cam.minDistBeginning, Cam.currentDistance);
+
+		Application.isEditor = true;
+		Input.SetMouse(new Vector3(540, 960, 0), false);
+		Input.mouseScrollDelta = new Vector2(0, 1);
+		Host.Frame();
+		Assert.InRange(Cam.currentDistance, Cam.minDist, Cam.minDistBeginning - 1);
+		Input.SetMouse(new Vector3(540, 960, 0), true);
+		Host.Frame();
+		Assert.Equal(ball + new Vector3(0, 0, 2), Cam.GetTarget());
+		Input.SetMouse(new Vector3(0, 960, 0), true);
+		Host.Frame();
+		Assert.Equal(LevelManager.instance.level.bounds.max.x, Cam.GetTarget().x);
+		Input.SetMouse(new Vector3(0, 960, 0), false);
+
+		Send("FinishArea", "OnTriggerEnter", "Player");
+		Quaternion before = Cam.transform.rotation;
+		Wait(3);
+		ball = LevelManager.instance.player.transform.position;
+		Vector3 look = (ball - Cam.transform.position).normalized;
+		Near(1f, Vector3.Dot(look, Cam.transform.forward), 0.001f);
+		Assert.NotEqual(before.eulerAngles.y, Cam.transform.rotation.eulerAngles.y);
+		NoErrors();
+	}
+
+	[Fact]
+	public void PinchAndPan()
+	{
+		Level();
+		float d = Cam.currentDistance;
+		Frame(T(440, 960), T(640, 960));
+		Frame(T(430, 960), T(650, 960));
+		Assert.InRange(Cam.currentDistance, Cam.minDist + 1, d - 1);
+		d = Cam.currentDistance;
+		Frame(T(440, 960), T(640, 960));
+		Assert.InRange(Cam.currentDistance, d + 1, Cam.maxDist);
+		Frame();
+		Vector3 target = Cam.GetTarget();
+		Frame(T(540, 960));
+		Frame(T(550, 960));
+		Assert.True(Cam.GetTarget().x < target.x - 1);
+		Near(target.z, Cam.GetTarget().z);
+		Frame();
+	}
+
+	[Fact]
+	public void DoubleTapSnapsToFartherLimit()
+	{
+		Level();
+		Frame(T(540, 960, 2));
+		Assert.Equal(Cam.minDist, Cam.currentDistance);
+		Frame(T(540, 960, 2));
+		Assert.Equal(Cam.minDist, Cam.currentDistance);
+		Frame();
+		Frame(T(540, 960, 2));
+		Assert.Equal(Cam.maxDist, Cam.currentDistance);
+	}
+
+	[Fact]
+	public void DragShakesAndZoomsOutAtBorder()
+	{
+		Level();
+		Player p = LevelManager.instance.player;
+		Vector3 ball = Camera.main.WorldToScreenPoint(p.transform.position);
+		Vector3 pos = Cam.transform.position;
+		float d = Cam.currentDistance;
+		Input.SetMouse(ball, true);
+		Send("PlayerTap", "OnMouseDown");
+		// Below shakeStartAt (5) the camera holds still, beyond it it shakes on x and z.
+		Assert.Equal(0f, Hold(p, 4f, pos));
+		Assert.InRange(Hold(p, 6.5f, pos), 0.01f, 10f);
+		Near(pos.y, Cam.transform.position.y, 0.001f);
+		Assert.Equal(d, Cam.currentDistance);
+		Input.SetMouse(new Vector3(20, ball.y, 0), true);
+		Wait(1);
+		Near(d + 10, Cam.currentDistance, 0.2f);
+	}
+
+	/// <summary>Holds the drag at dist behind the ball for 10 frames; the camera's largest offset from pos.</summary>
+	static float Hold(Player p, float dist, Vector3 pos)
+	{
+		Input.SetMouse(Camera.main.WorldToScreenPoint(p.transform.position + new Vector3(0, 0, -dist)), true);
+		float most = 0;
+		for (int i = 0; i < 10; i++)
+		{
+			Host.Frame();
+			most = Mathf.Max(most, (Cam.transform.position - pos).magnitude);
+		}
+		return most;
+	}
+
+	[Fact]
+	public void MapCameraPanAndTarget()
+	{
+		PlayerData.SetLastLevelUnlocked(3);
+		PlayerData.SetLastLevelPlayed(3);
+		ToMap();
+		Wait(1);
+		LevelButton[] buttons = MainMenuManager.instance.levelButtonSpawner.levelButtons;
+		Assert.Equal(buttons[3].transform.position.z, MapTarget().z, 1);
+
+		Application.isEditor = true;
+		Input.SetMouse(new Vector3(540, 960, 0), false);
+		Host.Frame();
+		Input.SetMouse(new Vector3(540, 960, 0), true);
+		Host.Frame();
+		Input.SetMouse(new Vector3(540, 768, 0), true);
+		Host.Frame();
+		Input.SetMouse(new Vector3(540, 768, 0), false);
+		Wait(2);
+		// A tenth of the screen at pan speed 8 (distance 40 of 10-50).
+		Assert.Equal(buttons[3].transform.position.z + 0.8f, MapTarget().z, 1);
+
+		Application.isEditor = false;
+		Frame(new Touch { position = new Vector2(540, 960), deltaPosition = new Vector2(-108, 0) });
+		Frame();
+		Wait(2);
+		Assert.Equal(0.8f, MapTarget().x, 1);
+
+		Tap("LevelButton1");
+		Wait(2);
+		Assert.Equal(buttons[1].transform.position.z, MapTarget().z, 1);
+		NoErrors();
+	}
+
+	/// <summary>The map camera's look-at point, once it has caught up with it.</summary>
+	static Vector3 MapTarget()
+	{
+		MapCamera cam = MapCamera.instance;
+		return cam.transform.position + cam.transform.rotation * new Vector3(0, 0, cam.currentDistance);
+	}
+}
