@@ -32,12 +32,10 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> OnAdClosed;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-		public string AdUnitId { get; private set; }
 		bool loaded;
 
 		public InterstitialAd(string adUnitId)
 		{
-			AdUnitId = adUnitId;
 		}
 
 		public void LoadAd(AdRequest request)

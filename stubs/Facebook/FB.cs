@@ -1,6 +1,5 @@
 // Stand-in for the Facebook SDK's FB: initialisation, login and logout. With no Facebook to reach,
-// sign-in is refused (the login result is cancelled and nobody is logged in) unless a test has set
-// TestUser, whose login then succeeds.
+// sign-in is refused (nobody is logged in) unless a test has set TestUser, whose login then succeeds.
 using System;
 using System.Collections.Generic;
 
@@ -29,7 +28,7 @@ namespace Facebook.Unity
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			AccessToken.CurrentAccessToken = TestUser;
-			callback(new Result(TestUser == null, TestUser));
+			callback(new Result());
 		}
 
 		public static void LogOut()
@@ -47,10 +46,10 @@ namespace Facebook.Unity
 
 		public static class Mobile
 		{
-			/// <summary>The invite dialog cannot open here, so it answers cancelled.</summary>
+			/// <summary>The invite dialog cannot open here, so it answers at once.</summary>
 			public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl, FacebookDelegate<IAppInviteResult> callback)
 			{
-				callback(new Result(true, null));
+				callback(new Result());
 			}
 		}
 	}

@@ -6,13 +6,10 @@ namespace Facebook.Unity
 
 	public interface IResult
 	{
-		bool Cancelled { get; }
-		string Error { get; }
 	}
 
 	public interface ILoginResult : IResult
 	{
-		AccessToken AccessToken { get; }
 	}
 
 	public interface IAppInviteResult : IResult
@@ -21,14 +18,5 @@ namespace Facebook.Unity
 
 	internal class Result : ILoginResult, IAppInviteResult
 	{
-		public bool Cancelled { get; private set; }
-		public string Error { get { return null; } }
-		public AccessToken AccessToken { get; private set; }
-
-		public Result(bool cancelled, AccessToken accessToken)
-		{
-			Cancelled = cancelled;
-			AccessToken = accessToken;
-		}
 	}
 }

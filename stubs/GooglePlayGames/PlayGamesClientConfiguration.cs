@@ -4,21 +4,16 @@ namespace GooglePlayGames.BasicApi
 {
 	public class PlayGamesClientConfiguration
 	{
-		public bool IsRequiringGooglePlus { get; private set; }
-
 		public class Builder
 		{
-			bool requireGooglePlus;
-
 			public Builder RequireGooglePlus()
 			{
-				requireGooglePlus = true;
 				return this;
 			}
 
 			public PlayGamesClientConfiguration Build()
 			{
-				return new PlayGamesClientConfiguration { IsRequiringGooglePlus = requireGooglePlus };
+				return new PlayGamesClientConfiguration();
 			}
 		}
 	}

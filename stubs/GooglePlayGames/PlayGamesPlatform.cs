@@ -24,18 +24,13 @@ namespace GooglePlayGames
 
 		readonly LocalUser user = new LocalUser();
 
-		public PlayGamesClientConfiguration Configuration { get; private set; }
+		PlayGamesPlatform() { }
 
-		PlayGamesPlatform(PlayGamesClientConfiguration configuration)
-		{
-			Configuration = configuration;
-		}
-
-		/// <summary>Sets the configuration; later calls are ignored once the platform exists.</summary>
+		/// <summary>Makes the platform; later calls are ignored once it exists.</summary>
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration)
 		{
 			if(instance == null)
-				instance = new PlayGamesPlatform(configuration);
+				instance = new PlayGamesPlatform();
 		}
 
 		/// <summary>Makes Play Games Unity's active social platform (Social.Active).</summary>

@@ -35,7 +35,6 @@ public class JSONObject
 	}
 
 	public void AddField(string name, int number) { AddField(name, new JSONObject(JsonValue.Create(number))); }
-	public void AddField(string name, string text) { AddField(name, new JSONObject(JsonValue.Create(text))); }
 
 	public void AddField(string name, JSONObject obj)
 	{

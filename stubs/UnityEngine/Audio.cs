@@ -1,7 +1,6 @@
 // Stand-in for Unity's audio: clips, sources and mixers keep their state and make no sound. A
 // source counts as playing from Play until its clip has run out in unscaled time.
 using System.Collections.Generic;
-using UnityEngine.Audio;
 
 namespace UnityEngine
 {
@@ -23,8 +22,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
-		public AudioMixerGroup outputAudioMixerGroup;
 		bool _playing;
 		float _startTime;
 

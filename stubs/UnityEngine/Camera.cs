@@ -1,6 +1,5 @@
 // Stand-in for Unity's Camera: a perspective camera looking along its transform's +z, filling the
 // screen, with the screen / viewport / world conversions and rays.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
 	public class PhysicMaterial : Object
 	{
-		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { this.name = name; }
 	}
 
@@ -18,13 +17,11 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size = Vector3.one;
-		public Vector3 center;
 	}
 
 	public class SphereCollider : Collider
 	{
 		public float radius = 0.5f;
-		public Vector3 center;
 	}
 
 	public struct ContactPoint

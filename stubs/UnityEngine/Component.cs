@@ -11,21 +11,15 @@ namespace UnityEngine
 		public GameObject gameObject { get { return _gameObject; } internal set { _gameObject = value; } }
 		public Transform transform { get { return _gameObject != null ? _gameObject.transform : null; } }
 		public override string name { get { return _gameObject != null ? _gameObject.name : base.name; } set { _gameObject.name = value; } }
-		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 		/// <summary>Unity 5's retired shortcut (the game's Player hides it with its own field).</summary>
 		[Obsolete("Property rigidbody has been deprecated. Use GetComponent<Rigidbody>() instead.")]
 		public Component rigidbody { get { throw new NotSupportedException("rigidbody property has been deprecated"); } }
 
-		public bool CompareTag(string tag) { return _gameObject.tag == tag; }
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName, object value = null) { _gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component

@@ -33,7 +33,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
 	}
 
 	/// <summary>Base for yield objects that keep the coroutine waiting while keepWaiting is true.</summary>
@@ -64,12 +63,12 @@ namespace UnityEngine
 			running.Remove(co);
 		}
 
-		/// <summary>Stops every coroutine of the owner, or only those running the given routine.</summary>
-		internal static void StopAll(MonoBehaviour owner, IEnumerator routine)
+		/// <summary>Stops every coroutine of the owner.</summary>
+		internal static void StopAll(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in running.ToArray())
 			{
-				if (co.owner == owner && (routine == null || co.routine == routine))
+				if (co.owner == owner)
 				{
 					Stop(co);
 				}

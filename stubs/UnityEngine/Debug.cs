@@ -7,11 +7,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.Write(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Host.Write("Warning: " + Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Host.Write("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Host.Write("Error: " + exception); }
 
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }

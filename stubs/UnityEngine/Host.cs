@@ -57,7 +57,6 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.unscaledDeltaTime = FrameTime;
 			Time.unscaledTime += FrameTime;
-			Time.realtimeSinceStartup += FrameTime;
 			Time._deltaTime = FrameTime * Time.timeScale;
 			_time += Time._deltaTime;
 			Time._time = (float)_time;
@@ -205,7 +204,7 @@ namespace UnityEngine
 
 		static void Sleep(MonoBehaviour mb)
 		{
-			Coroutines.StopAll(mb, null);
+			Coroutines.StopAll(mb);
 			if (mb.live)
 			{
 				mb.live = false;
@@ -489,7 +488,6 @@ namespace UnityEngine
 				LoadNow(load.name, load.additive);
 				if (load.op != null)
 				{
-					load.op.progress = 1f;
 					load.op.isDone = true;
 				}
 			}

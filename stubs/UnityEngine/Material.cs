@@ -29,8 +29,6 @@ namespace UnityEngine
 	{
 		static readonly int ColorId = Shader.PropertyToID("_Color");
 
-		public Shader shader;
-		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
 		public Vector2 mainTextureScale = Vector2.one;
 		Dictionary<int, Color> _colors = new Dictionary<int, Color>();
@@ -39,14 +37,11 @@ namespace UnityEngine
 
 		public Material(Shader shader)
 		{
-			this.shader = shader;
 		}
 
 		public Material(Material source)
 		{
 			name = source.name;
-			shader = source.shader;
-			mainTexture = source.mainTexture;
 			mainTextureOffset = source.mainTextureOffset;
 			mainTextureScale = source.mainTextureScale;
 			_colors = new Dictionary<int, Color>(source._colors);
@@ -58,9 +53,7 @@ namespace UnityEngine
 			set { SetColor(ColorId, value); }
 		}
 
-		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
 		public void SetColor(int nameID, Color value) { _colors[nameID] = value; }
-		public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
 
 		/// <summary>A colour never set reads as white, the default of the usual colour properties.</summary>
 		public Color GetColor(int nameID)
@@ -72,30 +65,22 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width { get; internal set; }
-		public int height { get; internal set; }
 	}
 
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height)
 		{
-			this.width = width;
-			this.height = height;
 		}
 	}
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-
 		Sprite() { }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot };
+			return new Sprite();
 		}
 	}
 }

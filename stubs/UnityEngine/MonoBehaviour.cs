@@ -20,16 +20,6 @@ namespace UnityEngine
 			return Coroutines.Start(this, routine);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null && routine.owner == this)
-			{
-				Coroutines.Stop(routine);
-			}
-		}
-
-		public void StopCoroutine(IEnumerator routine) { Coroutines.StopAll(this, routine); }
-
-		public void StopAllCoroutines() { Coroutines.StopAll(this, null); }
+		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 	}
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 
-		public int GetInstanceID() { return id; }
-
 		static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
 
 		public static bool operator ==(Object a, Object b)
@@ -56,8 +54,6 @@ namespace UnityEngine
 			go.scene = Host.DontDestroyScene;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, position, rotation); }
 

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Plane: a normal and a distance from the origin; ray intersection.
-using System;
 
 namespace UnityEngine
 {
@@ -9,11 +8,6 @@ namespace UnityEngine
 		float _distance;
 
 		public Plane(Vector3 inNormal, Vector3 inPoint) { _normal = inNormal.normalized; _distance = -Vector3.Dot(_normal, inPoint); }
-		public Plane(Vector3 inNormal, float d) { _normal = inNormal.normalized; _distance = d; }
-
-		public Vector3 normal { get { return _normal; } set { _normal = value; } }
-		public float distance { get { return _distance; } set { _distance = value; } }
-
 
 		/// <summary>
 		/// True when the ray hits the plane in front of its origin; enter is the distance along the ray

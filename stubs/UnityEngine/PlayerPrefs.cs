@@ -9,12 +9,10 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { _values[key] = value; }
 		public static void SetFloat(string key, float value) { _values[key] = value; }
-		public static void SetString(string key, string value) { _values[key] = value; }
 
 		/// <summary>The stored value, or the default when the key is missing or holds another type.</summary>
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 
 		static T Get<T>(string key, T defaultValue)
 		{
@@ -22,8 +20,6 @@ namespace UnityEngine
 			return _values.TryGetValue(key, out v) && v is T t ? t : defaultValue;
 		}
 
-		public static bool HasKey(string key) { return _values.ContainsKey(key); }
-		public static void DeleteKey(string key) { _values.Remove(key); }
 		public static void DeleteAll() { _values.Clear(); }
 		public static void Save() { }
 	}

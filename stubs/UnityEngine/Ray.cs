@@ -8,7 +8,7 @@ namespace UnityEngine
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; _direction = direction.normalized; }
 
 		public Vector3 origin { get; set; }
-		public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
+		public Vector3 direction { get { return _direction; } }
 
 		public Vector3 GetPoint(float distance) { return origin + _direction * distance; }
 

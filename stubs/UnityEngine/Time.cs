@@ -12,9 +12,7 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		/// <summary>Scaled time since start; inside FixedUpdate it is the fixed-step time.</summary>
 		public static float time { get { return inFixedStep ? _fixedTime : _time; } }
-		public static float fixedTime { get { return _fixedTime; } }
 		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 
@@ -22,7 +20,7 @@ namespace UnityEngine
 		{
 			_deltaTime = _time = _fixedTime = 0f;
 			inFixedStep = false;
-			unscaledDeltaTime = unscaledTime = realtimeSinceStartup = 0f;
+			unscaledDeltaTime = unscaledTime = 0f;
 			fixedDeltaTime = 0.02f;
 			timeScale = 1f;
 			frameCount = 0;

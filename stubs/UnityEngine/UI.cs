@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public float alpha = 1f;
 		public bool blocksRaycasts = true;
-		public bool interactable = true;
 	}
 }
 
@@ -41,7 +40,6 @@ namespace UnityEngine.UI
 
 	public class Selectable : MonoBehaviour
 	{
-		public bool interactable = true;
 	}
 
 	public class Button : Selectable

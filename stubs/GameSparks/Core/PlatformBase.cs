@@ -17,16 +17,12 @@ namespace GameSparks.Core
 
 	public interface IGameSparksTimer
 	{
-		void Initialize(int interval, Action callback);
-		void Stop();
 	}
 
 	public interface IGameSparksWebSocket
 	{
-		void Initialize(string url, Action<string> messageReceived, Action closed, Action opened, Action<string> error);
 		void Open();
 		void Send(string message);
-		void Close();
 	}
 
 	public static class GameSparksUtil

@@ -18,7 +18,6 @@ namespace GameSparks.Platforms
 		}
 
 		Action<string> messageReceived;
-		Action closed;
 		Action opened;
 		Action<string> error;
 		bool open;
@@ -26,7 +25,6 @@ namespace GameSparks.Platforms
 		public void Initialize(string url, Action<string> messageReceived, Action closed, Action opened, Action<string> error)
 		{
 			this.messageReceived = messageReceived;
-			this.closed = closed;
 			this.opened = opened;
 			this.error = error;
 		}
@@ -47,12 +45,6 @@ namespace GameSparks.Platforms
 			string reply = Server(message);
 			if (reply != null)
 				Soomla.NextFrame.Run(() => messageReceived(reply));
-		}
-
-		public void Close()
-		{
-			open = false;
-			closed();
 		}
 	}
 }
