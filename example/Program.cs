@@ -13,7 +13,7 @@
 //     BallPurchaseMenu, NormalPurchaseMenu, PurchaseSucceededMenu, PurchaseFailedMenu, TutorialMenu,
 //     NotificationMenu, FBConnectMenu, LoginFailedMenu, LoadingScreen; their parts are "Menu.field"
 //     (e.g. PauseMenu.tutorialToggle) and their buttons "Menu.XButton" (e.g. LevelEndMenu.MenuButton).
-//     InGameHUD also carries GameMenu (OpenPausePanel), MapMenu InviteButton and DEBUGMenu (LevelUp).
+//     InGameHUD also carries GameMenu (OpenPausePanel); MapMenu carries InviteButton and DEBUGMenu (LevelUp).
 //   managers: ApplicationManager, PlayerData, MenuManager, PlayerStatus, AudioManager, Music, AdsManager
 //   map: MainMenuManager, MapCamera, LevelButtonSpawner, LevelButton0..23 (the spawned buttons, by
 //     index), DailyDiamond, Billboard

@@ -211,6 +211,8 @@ namespace Example
 			mm.mainMenu = UI<global::MainMenu>(canvas, "MainMenu");
 			mm.inGameHUD = UI<Menu>(canvas, "InGameHUD");
 			mm.socialHUD = UI<SocialHUD>(canvas, "SocialHUD");
+			mm.mainMenu.showInBeginning = true;
+			mm.socialHUD.showInBeginning = true;
 			mm.pauseMenu = UI<PauseMenu>(canvas, "PauseMenu");
 			mm.levelUpMenu = UI<LevelUpMenu>(canvas, "LevelUpMenu");
 			mm.levelEndMenu = UI<LevelEndMenu>(canvas, "LevelEndMenu");
@@ -433,7 +435,7 @@ namespace Example
 		}
 
 		/// <summary>An empty level in the tile set of the world being played (the first when none is).</summary>
-		static Level NewLevel(string name)
+		public static Level NewLevel(string name)
 		{
 			LevelDatabase.TileDataSettings[] worlds = LevelDb().tileDataSettings;
 			int world = ApplicationManager.instance != null ? ApplicationManager.instance.GetCurrentWorldIndex() : 0;

@@ -43,7 +43,7 @@ public class CoinMagnet : MonoBehaviour
 		for(int i = 0; i < _coins.Length; i++)
 		{
 			Collectible coin = _coins[i];
-			if(coin == null || coin.collected)
+			if(coin.collected)
 			{
 				continue;
 			}

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Entry of the MainMenu scene: brings in the always-loaded scene and shows the menus.
+/// Entry of the MainMenu scene: brings in the always-loaded scene and points the map camera.
 /// </summary>
 public class MainMenuManager : MonoBehaviour
 {
@@ -17,23 +17,13 @@ public class MainMenuManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The social HUD shows over the map's menus. The first visit shows the main menu and, once the
-	/// buttons are laid out, points the map camera at the last level played. Later visits show the
-	/// map menu; the button spawner then focuses the level just played.
+	/// On the first visit, once the buttons are laid out, points the map camera at the last level
+	/// played; on later visits the button spawner focuses the level just played.
 	/// </summary>
 	IEnumerator Start()
 	{
-		while (MenuManager.instance == null)
-			yield return null;
-
-		MenuManager.instance.socialHUD.Show();
 		if (MenuManager.instance.mainMenu.alreadyShown)
-		{
-			MenuManager.instance.mapMenu.Show();
 			yield break;
-		}
-
-		MenuManager.instance.mainMenu.Show();
 
 		while (!levelButtonSpawner.IsInitialized())
 			yield return null;

@@ -14,16 +14,11 @@ public class RotateWithRigidbody : MonoBehaviour
 	void OnEnable()
 	{
 		_rigidbody = GetComponentInParent<Rigidbody>();
-		_sphere = _rigidbody ? _rigidbody.GetComponent<SphereCollider>() : null;
+		_sphere = _rigidbody.GetComponent<SphereCollider>();
 	}
 
 	void Update()
 	{
-		if(!target || !_rigidbody || !_sphere || _sphere.radius <= 0f)
-		{
-			return;
-		}
-
 		Vector3 velocity = _rigidbody.velocity;
 		Vector3 axis = Vector3.Cross(Vector3.up, velocity);
 		if(axis.sqrMagnitude <= 0f)

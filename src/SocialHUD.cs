@@ -54,9 +54,6 @@ public class SocialHUD : Menu
 	/// </summary>
 	void Update()
 	{
-		if (PlayerData.instance == null)
-			return;
-
 		if (PlayerData.HasMaxLives())
 		{
 			regenTimerText.text = string.Empty;

@@ -16,17 +16,9 @@ public class TapCollider : MonoBehaviour
 	/// </summary>
 	public event Action OnTapClick;
 
-	void Awake()
-	{
-		if(tapCollider == null)
-		{
-			tapCollider = GetComponent<Collider>();
-		}
-	}
-
 	bool Active()
 	{
-		return tapCollider != null && tapCollider.enabled;
+		return tapCollider.enabled;
 	}
 
 	void OnMouseDown()

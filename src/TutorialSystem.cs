@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// First-time tutorials: each is shown once while tutorials are on, then marked seen.
@@ -55,10 +54,10 @@ public static class TutorialSystem
 	}
 
 	/// <summary>
-	/// World 0 gives World1; worlds past the last share World5.
+	/// World 0 gives World1.
 	/// </summary>
 	public static Tutorial GetTutorialForWorld(int world)
 	{
-		return Tutorial.World1 + Mathf.Clamp(world, 0, Tutorial.World5 - Tutorial.World1);
+		return Tutorial.World1 + world;
 	}
 }

@@ -45,7 +45,7 @@ namespace GoogleMobileAds.Api
 				loaded = true;
 				return;
 			}
-			Soomla.NextFrame.Run(() =>
+			Stubs.NextFrame.Run(() =>
 			{
 				if(OnAdFailedToLoad != null)
 					OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" });

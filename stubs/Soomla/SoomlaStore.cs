@@ -40,7 +40,7 @@ namespace Soomla.Store
 					marketItems.Add(((PurchaseWithMarket)purchasable.PurchaseType).MarketItem);
 			}
 
-			Soomla.NextFrame.Run(() =>
+			Stubs.NextFrame.Run(() =>
 			{
 				if(StoreEvents.OnMarketItemsRefreshFinished != null)
 					StoreEvents.OnMarketItemsRefreshFinished(marketItems);

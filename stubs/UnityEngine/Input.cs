@@ -36,8 +36,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return _touches[index]; }
 
 		public static bool GetMouseButton(int button) { return Get(_mouse, button).held; }
-		public static bool GetMouseButtonDown(int button) { return Get(_mouse, button).downFrame == Time.frameCount; }
-		public static bool GetMouseButtonUp(int button) { return Get(_mouse, button).upFrame == Time.frameCount; }
 		public static bool GetKeyDown(KeyCode key) { return Get(_keys, key).downFrame == Time.frameCount; }
 
 		/// <summary>Moves the mouse and presses or releases a button (0 by default).</summary>

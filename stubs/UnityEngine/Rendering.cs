@@ -38,7 +38,6 @@ namespace UnityEngine
 		readonly List<Vector3> _positions = new List<Vector3> { Vector3.zero, new Vector3(0, 0, 1) };
 
 		public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
-		public Vector3 GetPosition(int index) { return _positions[index]; }
 	}
 
 	public class Light : Behaviour

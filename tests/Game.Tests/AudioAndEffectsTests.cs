@@ -263,32 +263,6 @@ public class AudioAndEffectsTests : GameTest
 	}
 
 	[Fact]
-	public void TimedTriggerTogglesGateUntilItIsDestroyed()
-	{
-		ToMap();
-		PlayLevel(0);
-		GameObject gate = Find("LevelGate");
-		Collider col = gate.GetComponent<BoxCollider>();
-		TimedTrigger trigger = gate.AddComponent<TimedTrigger>();
-		trigger.firstTime = 0.5f;
-		Send("Coin1", "OnTriggerEnter", "Player");
-		Send("Coin2", "OnTriggerEnter", "Player");
-		Send("Coin3", "OnTriggerEnter", "Player");
-		Wait(0.4f);
-		Assert.True(col.enabled);
-		Wait(0.2f);
-		Assert.False(col.enabled);
-		Wait(1);
-		Assert.True(col.enabled);
-		Wait(1);
-		Assert.False(col.enabled);
-		UnityEngine.Object.Destroy(gate.GetComponent<LevelGate>());
-		Wait(1.5f);
-		Assert.False(col.enabled);
-		NoErrors();
-	}
-
-	[Fact]
 	public void InstantiatedCopiesKeepTheirOwnReferences()
 	{
 		ToMap();

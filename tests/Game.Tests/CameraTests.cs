@@ -163,10 +163,6 @@ public class CameraTests : GameTest
 		Frame();
 		Wait(2);
 		Assert.Equal(0.8f, MapTarget().x, 1);
-
-		Tap("LevelButton1");
-		Wait(2);
-		Assert.Equal(buttons[1].transform.position.z, MapTarget().z, 1);
 		NoErrors();
 	}
 

@@ -180,7 +180,7 @@ public class LevelEndTests : GameTest
 	[Fact]
 	public void MovesAdDoublingPriceAndGiveUp()
 	{
-		Play(0);
+		Play(2);
 		RunOutOfMoves();
 		Call("IAPMenuMoves", "WatchAdButton");
 		Wait(0.5f);
@@ -205,9 +205,8 @@ public class LevelEndTests : GameTest
 		Assert.False(End.nextButton.gameObject.activeSelf);
 		Wait(8);
 		Assert.Equal(0, PlayerData.GetCoinCount());
-		Assert.Equal(0, PlayerData.GetLastLevelUnlocked());
-		// No life is lost before level 2.
-		Assert.Equal(7, PlayerData.GetLifeCount());
+		Assert.Equal(2, PlayerData.GetLastLevelUnlocked());
+		Assert.Equal(6, PlayerData.GetLifeCount());
 		NoErrors();
 	}
 

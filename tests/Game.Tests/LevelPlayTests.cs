@@ -275,6 +275,10 @@ public class LevelPlayTests : GameTest
 		Assert.True(go.GetComponent<BoxCollider>().enabled);
 		Near(1f, gate.leftGate.transform.forward.z);
 		Assert.False(S.gateOpened);
+		// Once the gate is gone the timer stops.
+		Object.Destroy(gate);
+		Wait(2f);
+		Assert.True(go.GetComponent<BoxCollider>().enabled);
 		NoErrors();
 	}
 

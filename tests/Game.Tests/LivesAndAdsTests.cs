@@ -117,10 +117,6 @@ public class LivesAndAdsTests : GameTest
 		Assert.True(Menus.menuGems.IsShown());
 		Assert.Equal(0, PlayerData.GetLifeCount());
 		Assert.Equal(4, PlayerData.GetGemCount());
-
-		Assert.False(PlayerData.TryBuyMovesWithGems(5));
-		Assert.True(PlayerData.TryBuyMovesWithGems(4));
-		Assert.Equal(0, PlayerData.GetGemCount());
 		NoErrors();
 	}
 

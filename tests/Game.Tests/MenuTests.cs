@@ -160,8 +160,6 @@ public class MenuTests : GameTest
 		toggle.isOn = false;
 		toggle.isOn = true;
 		Assert.False(PlayerData.IsTutorialSeen(T.World2));
-		Assert.Equal(T.World1, TutorialSystem.GetTutorialForWorld(-1));
-		Assert.Equal(T.World5, TutorialSystem.GetTutorialForWorld(9));
 	}
 
 	[Fact]

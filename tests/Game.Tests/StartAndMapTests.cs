@@ -64,6 +64,9 @@ public class StartAndMapTests : ServerTest
 		PlayerData.SetLastLevelUnlocked(5);
 		ToMap();
 		float offset = CameraZ - Buttons[0].transform.position.z;
+		Tap("LevelButton6");
+		Wait(1);
+		Assert.False(MenuManager.instance.levelMenu.IsShown());
 		// With the menu open, another level's tap only moves the camera and the halo.
 		Tap("LevelButton1");
 		Wait(1);

@@ -10,14 +10,6 @@ public class TileEditorTests : GameTest
 {
 	static TileSet Set { get { return Scenes.LevelDb().tileDataSettings[0].tileSet; } }
 
-	static Level NewLevel()
-	{
-		Level level = new GameObject("TestLevel").AddComponent<Level>();
-		level.InitializeEmpty();
-		level.tileData.tileSet = Set;
-		return level;
-	}
-
 	/// <summary>A 12x12 grid with the rooms given as (minX, minZ, maxX, maxZ) groups.</summary>
 	static TileDataDescription Grid(params int[] r)
 	{
@@ -49,7 +41,7 @@ public class TileEditorTests : GameTest
 	[Fact]
 	public void GeneratesRoomWithSecretRoom()
 	{
-		Level level = NewLevel();
+		Level level = Scenes.NewLevel("TestLevel");
 		level.tileData.AddRoomRect(0, 0, 4, 5);
 		level.tileData.AddSecretRoomRect(3, 1, 7, 4);
 		level.RegenerateTileData();
@@ -209,7 +201,7 @@ public class TileEditorTests : GameTest
 		Near(new Vector3(-5, 0, 0), t.GetFocusRectPosition());
 		Near(new Vector3(30, 0, 15), t.GetFocusRectSize());
 
-		Level level = NewLevel();
+		Level level = Scenes.NewLevel("TestLevel");
 		level.bounds = new Bounds(Vector3.one, Vector3.one);
 		level.CalculateBounds();
 		Near(Vector3.one, level.bounds.center);
@@ -222,7 +214,7 @@ public class TileEditorTests : GameTest
 	[Fact]
 	public void ColliderRunsEndHalfATileShortOfInnerCorners()
 	{
-		Level level = NewLevel();
+		Level level = Scenes.NewLevel("TestLevel");
 		level.tileData.AddRoomRect(0, 0, 5, 12);
 		level.tileData.AddRoomRect(4, 1, 9, 5);
 		level.tileData.AddRoomRect(4, 7, 9, 11);

@@ -1,6 +1,6 @@
 // Stand-in for the GameSparks SDK's GS: opens the platform's socket, sends each request over it as
 // JSON and hands each reply, matched by requestId, to its request's callback. Everything runs on
-// the caller's thread; the in-process socket answers at once.
+// the caller's thread; the in-process socket answers on the next frame.
 using System;
 using System.Collections.Generic;
 using GameSparks.Platforms;

@@ -44,7 +44,7 @@ namespace GameSparks.Platforms
 			}
 			string reply = Server(message);
 			if (reply != null)
-				Soomla.NextFrame.Run(() => messageReceived(reply));
+				Stubs.NextFrame.Run(() => messageReceived(reply));
 		}
 	}
 }

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Soomla
+namespace Stubs
 {
 	internal static class NextFrame
 	{
