@@ -11,8 +11,6 @@ public class CoinMagnet : MonoBehaviour
 
 	float _range;
 	Player _player;
-	Level _level;
-	Collectible[] _coins;
 
 	public void SetRange(float range)
 	{
@@ -31,18 +29,10 @@ public class CoinMagnet : MonoBehaviour
 			return;
 		}
 
-		// The coins are looked up once per level, while all of them are still active.
-		if(_level != LevelManager.instance.level)
-		{
-			_level = LevelManager.instance.level;
-			_coins = _level.GetComponentsInChildren<Collectible>();
-		}
-
 		Vector3 ballPos = _player.transform.position;
 		float step = pullSpeed * Time.deltaTime;
-		for(int i = 0; i < _coins.Length; i++)
+		foreach(Collectible coin in LevelManager.instance.collectibles)
 		{
-			Collectible coin = _coins[i];
 			if(coin.collected)
 			{
 				continue;

@@ -16,6 +16,11 @@ public class LevelManager : MonoBehaviour
 	public Level level;
 	public LevelGate levelGate;
 
+	/// <summary>
+	/// The level's coins, all of them, collected or not.
+	/// </summary>
+	public Collectible[] collectibles;
+
 	public int extraMoves;
 	public bool hasEnded;
 	/// <summary>
@@ -26,12 +31,6 @@ public class LevelManager : MonoBehaviour
 	[Header("Score")]
 	public int coinScore = 100;
 	public int moveLeftScore = 1000;
-
-	#endregion
-
-	#region Private Variables
-
-	int _coinsTotal;
 
 	#endregion
 
@@ -71,8 +70,8 @@ public class LevelManager : MonoBehaviour
 		playerStatus = MenuManager.instance.playerStatus;
 		level = FindObjectOfType<Level>();
 		levelGate = level.GetComponentInChildren<LevelGate>();
-		// Counted now, while no coin has been collected and hidden yet.
-		_coinsTotal = level.GetComponentsInChildren<Collectible>().Length;
+		// Found now, while no coin has been collected and hidden yet.
+		collectibles = level.GetComponentsInChildren<Collectible>();
 		level.CalculateBounds();
 
 		extraMoves = 0;
@@ -101,11 +100,11 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public float CoinCollectionPercentage()
 	{
-		if(_coinsTotal == 0)
+		if(collectibles.Length == 0)
 		{
 			return 0f;
 		}
-		return Mathf.Clamp01((float)playerStatus.collectiblesCollected / _coinsTotal);
+		return Mathf.Clamp01((float)playerStatus.collectiblesCollected / collectibles.Length);
 	}
 
 	/// <summary>
@@ -129,11 +128,11 @@ public class LevelManager : MonoBehaviour
 		LevelEndMenu endMenu = MenuManager.instance.levelEndMenu;
 		if(willLevelUp)
 		{
-			endMenu.ShowCompletedWithLevelUp(finalScore, moveBonus, coins, _coinsTotal, movesLeft);
+			endMenu.ShowCompletedWithLevelUp(finalScore, moveBonus, coins, collectibles.Length, movesLeft);
 		}
 		else
 		{
-			endMenu.ShowCompleted(finalScore, moveBonus, coins, _coinsTotal, movesLeft);
+			endMenu.ShowCompleted(finalScore, moveBonus, coins, collectibles.Length, movesLeft);
 		}
 
 		if(completedWorld)
@@ -150,7 +149,7 @@ public class LevelManager : MonoBehaviour
 		hasEnded = true;
 
 		int coins = playerStatus.collectiblesCollected;
-		MenuManager.instance.levelEndMenu.ShowFailed(coins * coinScore + playerStatus.bonusScore, 0, coins, _coinsTotal, 0);
+		MenuManager.instance.levelEndMenu.ShowFailed(coins * coinScore + playerStatus.bonusScore, 0, coins, collectibles.Length, 0);
 		PlayerData.DecreaseLife();
 	}
 

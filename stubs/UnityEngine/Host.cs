@@ -277,12 +277,11 @@ namespace UnityEngine
 			{
 				return;
 			}
-			if (mb._enabled && !mb.live)
+			if (mb._enabled)
 			{
-				mb.live = true;
-				Call(mb, "OnEnable", null, false);
+				Awaken(mb);
 			}
-			else if (!mb._enabled && mb.live)
+			else if (mb.live)
 			{
 				mb.live = false;
 				Call(mb, "OnDisable", null, false);
