@@ -102,7 +102,10 @@ namespace Example
 			MenuManager mm = Child(root, "MenuManager").AddComponent<MenuManager>();
 			mm.menuCamera = menuCamera;
 			mm.playerStatus = status;
-			Menus(mm, UI<RectTransform>(root, "Canvas").gameObject, data.ballSkinData.Length);
+			// A camera-space canvas stands in front of its camera.
+			RectTransform canvas = UI<RectTransform>(root, "Canvas");
+			canvas.position = menuCamera.transform.position + menuCamera.transform.forward * 100f;
+			Menus(mm, canvas.gameObject, data.ballSkinData.Length, audio);
 		}
 
 		/// <summary>The map: its camera, the level buttons along a spline, the daily diamond and a billboard.</summary>
@@ -135,10 +138,26 @@ namespace Example
 			DailyDiamond daily = diamond.AddComponent<DailyDiamond>();
 			daily.tapCollider = Tap(diamond, diamond.AddComponent<SphereCollider>());
 			daily.meshRenderer = Renderer<MeshRenderer>(diamond);
+			Before<PingPongRotation>(diamond, swing => swing.toRotation = new Vector3(0f, 180f, 0f));
 
 			GameObject billboard = new GameObject("Billboard");
 			billboard.transform.position = new Vector3(-20f, 0f, 20f);
-			billboard.AddComponent<BillboardLeaderboard>().levelLeaderboards = new[] { Board(billboard, "BillboardBoard1"), Board(billboard, "BillboardBoard2") };
+			GameObject sign = Child(billboard, "BillboardSign");
+			sign.AddComponent<global::Billboard>();
+			billboard.AddComponent<BillboardLeaderboard>().levelLeaderboards = new[] { Board(sign, "BillboardBoard1"), Board(sign, "BillboardBoard2") };
+
+			// The city behind the map, one background a world, fading as the camera travels up the map.
+			CityBackground city = new GameObject("CityBackground").AddComponent<CityBackground>();
+			city.transformToFollow = camera.transform;
+			city.backgrounds = new Renderer[] { Renderer<MeshRenderer>(Child(city.gameObject, "NeonCity")), Renderer<MeshRenderer>(Child(city.gameObject, "SkyGarden")) };
+			city.mapGrid = Renderer<MeshRenderer>(Child(city.gameObject, "MapGrid"));
+			city.leftLight = Child(city.gameObject, "LeftLight").AddComponent<Light>();
+			city.rightLight = Child(city.gameObject, "RightLight").AddComponent<Light>();
+			city.transitionDistances = new[] { 120f, 240f };
+			city.gridColors = new[] { Color.cyan, Color.green };
+			city.fogColors = new[] { Color.black, Color.gray };
+			city.leftLightColors = new[] { Color.cyan, Color.white };
+			city.rightLightColors = new[] { Color.red, Color.yellow };
 		}
 
 		/// <summary>What every level room needs: LevelManager, the ball and the level camera.</summary>
@@ -175,7 +194,7 @@ namespace Example
 			Coin(objects, "Coin4", 7, 7);
 			Coin(objects, "Coin5", 9, 6);
 			Coin(objects, "Coin6", 10, 8);
-			Gate(objects, 5, 7, 0f, 3);
+			Gate(objects, "LevelGate", 5, 7, 0f, 3);
 			Finish(objects, 10, 5);
 		}
 
@@ -196,7 +215,19 @@ namespace Example
 			Coin(objects, "Coin3", 5, 5);
 			Coin(objects, "Coin4", 9, 5);
 			Coin(objects, "Coin5", 2, 9);
-			Gate(objects, 3, 7, 90f, 2);
+			Gate(objects, "LevelGate", 3, 7, 90f, 2);
+			// A second gate beside the first, opened and closed by its timer.
+			TimedTrigger timer = Gate(objects, "TimedGate", 6, 7, 90f, 0).gameObject.AddComponent<TimedTrigger>();
+			timer.firstTime = 2f;
+			timer.time = 3f;
+			Teleport a = Teleport(objects, "TeleportA", 1, 4), b = Teleport(objects, "TeleportB", 6, 10);
+			a.other = b;
+			b.other = a;
+			GameObject trap = Child(objects.gameObject, "Trap");
+			trap.transform.position = Tile(6, 2);
+			trap.AddComponent<BoxCollider>().size = new Vector3(3.75f, 2f, 3.75f);
+			Renderer<MeshRenderer>(trap);
+			trap.AddComponent<Trap>();
 			Finish(objects, 3, 10);
 		}
 
@@ -205,33 +236,34 @@ namespace Example
 		#region Menus
 
 		/// <summary>Every menu MenuManager names, on the canvas, with its buttons wired.</summary>
-		static void Menus(MenuManager mm, GameObject canvas, int skinCount)
+		static void Menus(MenuManager mm, GameObject canvas, int skinCount, AudioManager audio)
 		{
-			mm.mapMenu = UI<Menu>(canvas, "MapMenu");
-			mm.mainMenu = UI<global::MainMenu>(canvas, "MainMenu");
-			mm.inGameHUD = UI<Menu>(canvas, "InGameHUD");
-			mm.socialHUD = UI<SocialHUD>(canvas, "SocialHUD");
-			mm.mainMenu.showInBeginning = true;
-			mm.socialHUD.showInBeginning = true;
-			mm.pauseMenu = UI<PauseMenu>(canvas, "PauseMenu");
-			mm.levelUpMenu = UI<LevelUpMenu>(canvas, "LevelUpMenu");
-			mm.levelEndMenu = UI<LevelEndMenu>(canvas, "LevelEndMenu");
-			mm.worldCompletedMenu = UI<WorldCompletedMenu>(canvas, "WorldCompletedMenu");
-			mm.levelMenu = UI<LevelMenu>(canvas, "LevelMenu");
-			mm.menuLives = UI<IAPMenuLives>(canvas, "IAPMenuLives");
-			mm.menuMoves = UI<IAPMenuMoves>(canvas, "IAPMenuMoves");
-			mm.menuGems = UI<IAPMenuGems>(canvas, "IAPMenuGems");
-			mm.menuSkins = UI<IAPMenuSkins>(canvas, "IAPMenuSkins");
-			mm.ballPurchaseMenu = UI<BallPurchaseMenu>(canvas, "BallPurchaseMenu");
-			mm.normalPurchaseMenu = UI<NormalPurchaseMenu>(canvas, "NormalPurchaseMenu");
-			mm.purchaseSucceededMenu = UI<PopupMenu>(canvas, "PurchaseSucceededMenu");
-			mm.purchaseFailedMenu = UI<PopupMenu>(canvas, "PurchaseFailedMenu");
-			mm.tutorialMenu = UI<TutorialMenu>(canvas, "TutorialMenu");
-			mm.notificationMenu = UI<NotificationMenu>(canvas, "NotificationMenu");
-			mm.fbConnectMenu = UI<FBConnectMenu>(canvas, "FBConnectMenu");
-			mm.loginFailedMenu = UI<Menu>(canvas, "LoginFailedMenu");
-			mm.loadingScreen = UI<Menu>(canvas, "LoadingScreen");
-			mm.loadingScreenTransparent = UI<Menu>(canvas, "LoadingScreenTransparent");
+			mm.mapMenu = Screen<Menu>(canvas, "MapMenu");
+			mm.mainMenu = Screen<global::MainMenu>(canvas, "MainMenu", true);
+			mm.inGameHUD = Hud<Menu>(canvas, "InGameHUD");
+			mm.socialHUD = Hud<SocialHUD>(canvas, "SocialHUD", true);
+			mm.pauseMenu = Screen<PauseMenu>(canvas, "PauseMenu");
+			mm.levelUpMenu = Screen<LevelUpMenu>(canvas, "LevelUpMenu");
+			mm.levelEndMenu = Screen<LevelEndMenu>(canvas, "LevelEndMenu");
+			mm.worldCompletedMenu = Screen<WorldCompletedMenu>(canvas, "WorldCompletedMenu");
+			mm.levelMenu = Popup<LevelMenu>(canvas, "LevelMenu");
+			mm.menuLives = Popup<IAPMenuLives>(canvas, "IAPMenuLives");
+			mm.menuMoves = Popup<IAPMenuMoves>(canvas, "IAPMenuMoves");
+			mm.menuGems = Popup<IAPMenuGems>(canvas, "IAPMenuGems");
+			mm.menuSkins = Popup<IAPMenuSkins>(canvas, "IAPMenuSkins");
+			mm.ballPurchaseMenu = Popup<BallPurchaseMenu>(canvas, "BallPurchaseMenu");
+			mm.normalPurchaseMenu = Popup<NormalPurchaseMenu>(canvas, "NormalPurchaseMenu");
+			mm.purchaseSucceededMenu = Popup<PopupMenu>(canvas, "PurchaseSucceededMenu");
+			mm.purchaseFailedMenu = Popup<PopupMenu>(canvas, "PurchaseFailedMenu");
+			mm.tutorialMenu = Popup<TutorialMenu>(canvas, "TutorialMenu");
+			mm.notificationMenu = Popup<NotificationMenu>(canvas, "NotificationMenu");
+			mm.fbConnectMenu = Popup<FBConnectMenu>(canvas, "FBConnectMenu");
+			mm.loginFailedMenu = Popup<Menu>(canvas, "LoginFailedMenu");
+			mm.loadingScreen = Screen<Menu>(canvas, "LoadingScreen");
+			mm.loadingScreenTransparent = Screen<Menu>(canvas, "LoadingScreenTransparent");
+			ImageSpritesheetAnimator spinner = UI<ImageSpritesheetAnimator>(mm.loadingScreen.gameObject, "LoadingScreen.spinner");
+			spinner.image = spinner.gameObject.AddComponent<Image>();
+			spinner.sprites = new[] { Blank("Spinner0"), Blank("Spinner1"), Blank("Spinner2"), Blank("Spinner3") };
 			mm.popupCurtain = UI<Image>(canvas, "PopupCurtain");
 			mm.popupCurtain.color = new Color(0f, 0f, 0f, 0f);
 			mm.popupGroup = mm.popupCurtain.gameObject.AddComponent<CanvasGroup>();
@@ -240,7 +272,9 @@ namespace Example
 			Button play = Button(mm.mainMenu, "PlayButton", mm.mainMenu.Hide);
 			play.onClick.AddListener(mm.mapMenu.Show);
 			play.onClick.AddListener(mm.socialHUD.Show);
-			Button(mm.mainMenu, "FacebookButton", PlayerData.ConnectToFacebook);
+			Button(mm.mainMenu, "FacebookButton", mm.fbConnectMenu.Show);
+			Button(mm.mainMenu, "FacebookLogoutButton", PlayerData.LogoutFromFacebook);
+			Button(mm.mainMenu, "PlayGamesLogoutButton", PlayerData.LogoutFromPlatformSocial);
 			Button(mm.mapMenu, "SkinsButton", mm.menuSkins.Open);
 			Button(mm.mapMenu, "InviteButton", mm.mapMenu.gameObject.AddComponent<InviteButton>().DoInvite);
 			Button(mm.mapMenu, "FacebookPageButton", ApplicationManager.OpenFacebook);
@@ -259,6 +293,8 @@ namespace Example
 			Fill(slider);
 			slider.slider.onValueChanged.AddListener(slider.SetMusic);
 			Button(slider, "MusicToggle", slider.ToggleMusic);
+			UI<Slider>(pause.gameObject, "SoundSlider").onValueChanged.AddListener(audio.SetSoundVolume);
+			Button(pause, "SoundToggle", audio.ToggleSound);
 
 			LevelEndMenu end = mm.levelEndMenu;
 			end.gameObject.AddComponent<AudioSource>();
@@ -338,6 +374,40 @@ namespace Example
 
 			foreach (Menu menu in canvas.GetComponentsInChildren<Menu>(true))
 				Fill(menu);
+		}
+
+		/// <summary>A full-screen menu that fades, parked below the screen while hidden.</summary>
+		static T Screen<T>(GameObject canvas, string name, bool shown = false) where T : Menu
+		{
+			return Panel<T>(canvas, name, global::Menu.Mode.FADE, global::Menu.VerticalDirection.DOWN, new Vector2(1080f, 1920f), shown);
+		}
+
+		/// <summary>A popup or shop that slides in from below.</summary>
+		static T Popup<T>(GameObject canvas, string name) where T : Menu
+		{
+			return Panel<T>(canvas, name, global::Menu.Mode.MOVE, global::Menu.VerticalDirection.DOWN, new Vector2(960f, 1400f), false);
+		}
+
+		/// <summary>A bar along the top of the screen that slides down into view.</summary>
+		static T Hud<T>(GameObject canvas, string name, bool shown = false) where T : Menu
+		{
+			return Panel<T>(canvas, name, global::Menu.Mode.MOVE, global::Menu.VerticalDirection.UP, new Vector2(1080f, 240f), shown);
+		}
+
+		/// <summary>A menu whose transition and size are set before its Awake reads them.</summary>
+		static T Panel<T>(GameObject canvas, string name, Menu.Mode mode, Menu.VerticalDirection from, Vector2 size, bool shown) where T : Menu
+		{
+			GameObject go = Child(canvas, name);
+			go.SetActive(false);
+			go.AddComponent<RectTransform>().sizeDelta = size;
+			return Before<T>(go, menu =>
+			{
+				menu.mode = mode;
+				menu.verticalDirection = from;
+				menu.showTime = 0.4f;
+				menu.easing = LeanTweenType.easeInOutSine;
+				menu.showInBeginning = shown;
+			});
 		}
 
 		/// <summary>One BallSkinButton per skin, three a row and one row at a time, with next and previous.</summary>
@@ -431,6 +501,11 @@ namespace Example
 			player.rollAudio.loop = true;
 			player.hurtSounds.clip = Clip("Hurt", 0.5f);
 			player.spinner.gameObject.SetActive(false);
+
+			// The hint hand that shows the drag until the ball moves, in the ball's own space as its aim line.
+			TutorialHand hand = Child(ball, "TutorialHand").AddComponent<TutorialHand>();
+			Fill(hand);
+			hand.handSprite.enabled = false;
 			return player;
 		}
 
@@ -461,10 +536,10 @@ namespace Example
 			coin.AddComponent<Collectible>();
 		}
 
-		/// <summary>A gate spanning a tile along z, turned by yaw degrees.</summary>
-		static void Gate(Transform parent, float x, float z, float yaw, int coins)
+		/// <summary>A gate spanning a tile along z, turned by yaw degrees; its coin indicator bobs.</summary>
+		static LevelGate Gate(Transform parent, string name, float x, float z, float yaw, int coins)
 		{
-			GameObject go = Child(parent.gameObject, "LevelGate");
+			GameObject go = Child(parent.gameObject, name);
 			go.transform.position = Tile(x, z);
 			go.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
 			go.AddComponent<BoxCollider>().size = new Vector3(1f, 2.5f, 5f);
@@ -477,6 +552,36 @@ namespace Example
 			Renderer<MeshRenderer>(gate.leftGate);
 			Renderer<MeshRenderer>(gate.rightGate);
 			gate.buttonIndicator.SetActive(false);
+			Before<PingPongPosition>(gate.coinIndicator, bob =>
+			{
+				bob.useLocal = true;
+				bob.fromPosition = new Vector3(0f, 3f, 0f);
+				bob.toPosition = new Vector3(0f, 3.5f, 0f);
+			});
+			return gate;
+		}
+
+		/// <summary>A teleport trigger with its sound, hidden particles and a portal playing a 4x4 texture sheet.</summary>
+		static Teleport Teleport(Transform parent, string name, float x, float z)
+		{
+			GameObject go = Child(parent.gameObject, name);
+			go.transform.position = Tile(x, z);
+			SphereCollider trigger = go.AddComponent<SphereCollider>();
+			trigger.isTrigger = true;
+			trigger.radius = 1.5f;
+			go.AddComponent<AudioSource>().clip = Clip("Teleport", 1f);
+			GameObject portal = Child(go, name + ".portal");
+			Renderer<MeshRenderer>(portal);
+			Before<AnimatedTextureSheet>(portal, sheet =>
+			{
+				sheet.tileSizePixels = 64;
+				sheet.tilesX = sheet.tilesY = 4;
+				sheet.frameTime = 0.1f;
+			});
+			Teleport teleport = go.AddComponent<Teleport>();
+			Fill(teleport, "other");
+			teleport.particleSystemObject.SetActive(false);
+			return teleport;
 		}
 
 		static void Finish(Transform parent, float x, float z)
@@ -491,6 +596,9 @@ namespace Example
 			finish.startAudioSource.clip = Clip("FinishStart", 1f);
 			finish.endAudioSource.clip = Clip("FinishEnd", 2f);
 			finish.particles.Stop();
+			GameObject glow = Child(go, "FinishArea.glow");
+			Renderer<MeshRenderer>(glow);
+			glow.AddComponent<AnimatedTextureOffset>().speed = 0.5f;
 		}
 
 		static CurvySpline Spline(GameObject parent, string name, params Vector3[] points)
@@ -626,6 +734,16 @@ namespace Example
 			GameObject go = Child(parent, name);
 			go.AddComponent<RectTransform>();
 			return go.AddComponent<T>();
+		}
+
+		/// <summary>Adds T to the object while it is inactive, so the fields set here are read by its Awake and OnEnable.</summary>
+		static T Before<T>(GameObject go, Action<T> set) where T : Component
+		{
+			go.SetActive(false);
+			T c = go.AddComponent<T>();
+			set(c);
+			go.SetActive(true);
+			return c;
 		}
 
 		static Button Button(Component menu, string name, UnityAction onClick)
