@@ -5,6 +5,8 @@
 //   send OBJECT MESSAGE [OTHER] what physics or input would send: OnTrigger* gets OTHER's collider,
 //                              OnCollision* a Collision with OTHER, OnMouse* nothing
 //   call OBJECT METHOD [ARG]   what a UI button wired to that public method does
+//   touch [X Y [X2 Y2 ...]]    the fingers on the screen from the next frame on, one X Y pair each
+//                              (screen pixels); no pairs lifts them all
 //   screen                     the menus shown and the texts they show
 // With no input it runs a few seconds and prints the screen. Lines starting with # are skipped.
 // Objects by name:
@@ -13,12 +15,14 @@
 //     BallPurchaseMenu, NormalPurchaseMenu, PurchaseSucceededMenu, PurchaseFailedMenu, TutorialMenu,
 //     NotificationMenu, FBConnectMenu, LoginFailedMenu, LoadingScreen; their parts are "Menu.field"
 //     (e.g. PauseMenu.tutorialToggle) and their buttons "Menu.XButton" (e.g. LevelEndMenu.MenuButton).
-//     InGameHUD also carries GameMenu (OpenPausePanel); MapMenu carries InviteButton and DEBUGMenu (LevelUp).
+//     InGameHUD also carries GameMenu (OpenPausePanel); MapMenu carries InviteButton and DEBUGMenu (LevelUp);
+//     PauseMenu holds MusicSlider and SoundSlider; MainMenu.FacebookButton opens FBConnectMenu.
 //   managers: ApplicationManager, PlayerData, MenuManager, PlayerStatus, AudioManager, Music, AdsManager
 //   map: MainMenuManager, MapCamera, LevelButtonSpawner, LevelButton0..23 (the spawned buttons, by
-//     index), DailyDiamond, Billboard
-//   level: LevelManager, Player, PlayerTap (the ball's tap collider), PanZoomCamera, Coin1..Coin6,
-//     LevelGate, FinishArea, WallCollider<x>x<z>, SecretWallCollider (Level2)
+//     index), DailyDiamond, Billboard (its BillboardSign), CityBackground
+//   level: LevelManager, Player, PlayerTap (the ball's tap collider), TutorialHand, PanZoomCamera,
+//     Coin1..Coin6, LevelGate, FinishArea, WallCollider<x>x<z>; in Level2 also SecretWallCollider,
+//     TimedGate, TeleportA, TeleportB, Trap
 using System;
 using System.Globalization;
 using System.IO;
@@ -85,6 +89,14 @@ namespace Example
 						break;
 					case "call":
 						Call(Find(a[1]), a[2], a.Length > 3 ? a[3] : null);
+						break;
+					case "touch":
+						if (a.Length % 2 == 0)
+							throw new ArgumentException("touch takes X Y pairs");
+						Vector2[] fingers = new Vector2[a.Length / 2];
+						for (int i = 0; i < fingers.Length; i++)
+							fingers[i] = new Vector2(Number(a[2 * i + 1]), Number(a[2 * i + 2]));
+						Input.SetTouches(fingers);
 						break;
 					case "screen":
 						PrintScreen(Console.Out);

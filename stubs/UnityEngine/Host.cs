@@ -50,7 +50,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>One frame: time, Start, fixed steps, Update, coroutines, LateUpdate, end of frame, destroys, loads.</summary>
+		/// <summary>One frame: time, touches, Start, fixed steps, Update, coroutines, LateUpdate, end of frame, destroys, loads.</summary>
 		public static void Frame()
 		{
 			_inFrame = true;
@@ -60,6 +60,7 @@ namespace UnityEngine
 			Time._deltaTime = FrameTime * Time.timeScale;
 			_time += Time._deltaTime;
 			Time._time = (float)_time;
+			Input.NextFrame();
 
 			try
 			{

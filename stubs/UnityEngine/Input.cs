@@ -1,6 +1,7 @@
 // Stand-in for Unity's Input (mouse, keys, touches) with the Touch, TouchPhase and KeyCode types.
 // Nothing reads a device: a test or the example sets the values (the Set... methods); a press or
-// release set between frames shows as Down/Up during the next frame only, as in Unity.
+// release set between frames shows as Down/Up during the next frame only, as in Unity. Touches are
+// the fingers' positions; each frame gives them Unity's phase, deltaPosition and tapCount.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,6 +27,11 @@ namespace UnityEngine
 		static Dictionary<int, State> _mouse = new Dictionary<int, State>();
 		static Dictionary<KeyCode, State> _keys = new Dictionary<KeyCode, State>();
 		static Touch[] _touches = new Touch[0];
+		// The fingers held from the next frame on, by fingerId; the last lifted touch, for tapCount.
+		static Vector2[] _fingers = new Vector2[0];
+		static Touch _lastEnded;
+		static float _lastEndedTime = float.NegativeInfinity;
+		const float TapTime = 0.3f, TapDistance = 100f;
 
 		public static Vector3 mousePosition { get; set; }
 		/// <summary>Scroll of the next frame; the player loop clears it after that frame.</summary>
@@ -47,8 +53,44 @@ namespace UnityEngine
 
 		public static void SetKey(KeyCode key, bool down) { Set(Get(_keys, key), down); }
 
-		/// <summary>The touches seen from now on (none when called without arguments).</summary>
-		public static void SetTouches(params Touch[] touches) { _touches = touches ?? new Touch[0]; }
+		/// <summary>The fingers on the screen from the next frame on, one position each (none lifts them all).</summary>
+		public static void SetTouches(params Vector2[] fingers) { _fingers = fingers ?? new Vector2[0]; }
+
+		/// <summary>
+		/// The player loop's input step at the start of a frame: a new finger Began, a held one Moved by
+		/// deltaPosition or is Stationary, a lifted one shows Ended this frame only. A touch beginning near
+		/// the last lifted one within TapTime (unscaled) counts one more tap.
+		/// </summary>
+		internal static void NextFrame()
+		{
+			var now = new List<Touch>();
+			for (int i = 0; i < _fingers.Length; i++)
+			{
+				Touch t = new Touch { fingerId = i, position = _fingers[i], tapCount = 1, phase = TouchPhase.Began };
+				int held = System.Array.FindIndex(_touches, p => p.fingerId == i && p.phase != TouchPhase.Ended);
+				if (held >= 0)
+				{
+					t.deltaPosition = t.position - _touches[held].position;
+					t.tapCount = _touches[held].tapCount;
+					t.phase = t.deltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+				}
+				else if (Time.unscaledTime - _lastEndedTime <= TapTime && Vector2.Distance(t.position, _lastEnded.position) <= TapDistance)
+				{
+					t.tapCount = _lastEnded.tapCount + 1;
+				}
+				now.Add(t);
+			}
+			foreach (Touch p in _touches)
+			{
+				if (p.fingerId >= _fingers.Length && p.phase != TouchPhase.Ended)
+				{
+					_lastEnded = new Touch { fingerId = p.fingerId, position = p.position, tapCount = p.tapCount, phase = TouchPhase.Ended };
+					_lastEndedTime = Time.unscaledTime;
+					now.Add(_lastEnded);
+				}
+			}
+			_touches = now.ToArray();
+		}
 
 		static State Get<K>(Dictionary<K, State> map, K key)
 		{
@@ -81,6 +123,8 @@ namespace UnityEngine
 			_mouse.Clear();
 			_keys.Clear();
 			_touches = new Touch[0];
+			_fingers = new Vector2[0];
+			_lastEndedTime = float.NegativeInfinity;
 			mousePosition = Vector3.zero;
 			mouseScrollDelta = Vector2.zero;
 		}

@@ -21,13 +21,6 @@ public class AudioAndEffectsTests : GameTest
 		return go;
 	}
 
-	static MeshRenderer Mesh(GameObject go)
-	{
-		MeshRenderer r = go.AddComponent<MeshRenderer>();
-		r.sharedMaterial = Scenes.Mat(go.name);
-		return r;
-	}
-
 	static Music Radio(params float[] lengths)
 	{
 		GameObject go = New("Radio" + lengths.Length);
@@ -76,13 +69,14 @@ public class AudioAndEffectsTests : GameTest
 		AudioManager a = AudioManager.instance;
 		Assert.False(a.IsMusicMuted());
 		Assert.Equal(-1, Db("MusicVolume"), 0.001);
-		a.SetSoundVolume(0.01f);
+		// The pause menu's sound slider and toggle.
+		Get<Slider>("SoundSlider").value = 0.01f;
 		Assert.False(a.IsSoundMuted());
 		Assert.Equal(-Math.Pow(10, Math.Log10(80) * 0.99), Db("SoundVolume"), 0.01);
 		Assert.Equal(0.01f, PlayerPrefs.GetFloat("SoundVolume"));
 
-		a.ToggleSound();
-		a.ToggleSound();
+		Get<Button>("PauseMenu.SoundToggle").onClick.Invoke();
+		Get<Button>("PauseMenu.SoundToggle").onClick.Invoke();
 		Assert.True(a.IsSoundMuted());
 		Assert.Equal(0f, a.GetSoundVolume());
 		Assert.Equal(-80, Db("SoundVolume"), 0.01);
@@ -151,110 +145,108 @@ public class AudioAndEffectsTests : GameTest
 		NoErrors();
 	}
 
+	/// <summary>Runs frames until the value changes; the frames that took.</summary>
+	static int Until<T>(Func<T> value)
+	{
+		T start = value();
+		int n = 0;
+		for (; n < 120 && Equals(value(), start); n++)
+			Host.Frame();
+		return n;
+	}
+
 	[Fact]
 	public void TextureSheetAndSpritesStepAndStallWhenPaused()
 	{
-		Wait(3);
-		GameObject a = New("Scroll");
-		MeshRenderer scroll = Mesh(a);
-		a.AddComponent<AnimatedTextureOffset>().speed = 2;
-		GameObject b = New("Sheet");
-		MeshRenderer sheet = Mesh(b);
-		AnimatedTextureSheet s = b.AddComponent<AnimatedTextureSheet>();
-		s.tileSizePixels = 64;
-		s.tilesX = s.tilesY = 2;
-		GameObject c = New("Sprites");
-		c.AddComponent<Image>();
-		ImageSpritesheetAnimator anim = c.AddComponent<ImageSpritesheetAnimator>();
-		anim.sprites = new[] { Scenes.Blank("0"), Scenes.Blank("1"), Scenes.Blank("2") };
-		anim.timePerSprite = 0.25f;
-		a.SetActive(true);
-		b.SetActive(true);
-		c.SetActive(true);
-
-		Assert.Equal(new Vector2(0.5f, 0.5f), sheet.material.mainTextureScale);
-		Assert.Equal(new Vector2(0.5f, 1f), sheet.material.mainTextureOffset);
-		Wait(0.3f);
-		Assert.Equal(new Vector2(0f, 0.5f), sheet.material.mainTextureOffset);
-		Assert.Same(anim.sprites[1], c.GetComponent<Image>().sprite);
-		Wait(0.25f);
-		Assert.Equal(new Vector2(0.5f, 0.5f), sheet.material.mainTextureOffset);
-		Assert.Same(anim.sprites[2], anim.image.sprite);
-		Wait(0.25f);
-		Assert.Equal(new Vector2(0f, 1f), sheet.material.mainTextureOffset);
-		Assert.Same(anim.sprites[0], anim.image.sprite);
-		Assert.Equal(1.6f, scroll.material.mainTextureOffset.x, 0.01);
+		ToMap();
+		ApplicationManager.instance.LoadLevel(1);
+		Wait(6);
+		Material scroll = Get<MeshRenderer>("FinishArea.glow").material, sheet = Get<MeshRenderer>("TeleportA.portal").material;
+		Image spinner = Get<Image>("LoadingScreen.spinner");
+		Sprite[] sprites = spinner.GetComponent<ImageSpritesheetAnimator>().sprites;
+		Assert.Equal(new Vector2(0.25f, 0.25f), sheet.mainTextureScale);
+		// The portal steps through its 4x4 sheet a tile each 0.1 s, along a row, then the row below.
+		Until(() => sheet.mainTextureOffset);
+		for (int i = 0; i < 5; i++)
+		{
+			Vector2 from = sheet.mainTextureOffset;
+			Assert.InRange(Until(() => sheet.mainTextureOffset), 6, 7);
+			Vector2 next = from.x < 0.7f ? new Vector2(from.x + 0.25f, from.y) : new Vector2(0f, from.y > 0.3f ? from.y - 0.25f : 1f);
+			Assert.Equal(next, sheet.mainTextureOffset);
+		}
+		// The loading spinner shows its sprites in turn, 0.2 s each; the finish glow scrolls.
+		Until(() => spinner.sprite);
+		int at = Array.IndexOf(sprites, spinner.sprite);
+		Assert.InRange(Until(() => spinner.sprite), 12, 13);
+		Assert.Same(sprites[(at + 1) % sprites.Length], spinner.sprite);
+		float x = scroll.mainTextureOffset.x;
+		Wait(1);
+		Assert.Equal(x + 0.5f, scroll.mainTextureOffset.x, 0.01);
 
 		Time.timeScale = 0;
+		Vector2 tile = sheet.mainTextureOffset;
+		Sprite shown = spinner.sprite;
+		x = scroll.mainTextureOffset.x;
 		Wait(1);
-		Assert.Equal(new Vector2(0f, 1f), sheet.material.mainTextureOffset);
-		Assert.Same(anim.sprites[0], anim.image.sprite);
-		Assert.Equal(1.6f, scroll.material.mainTextureOffset.x, 0.01);
+		Assert.Equal(tile, sheet.mainTextureOffset);
+		Assert.Same(shown, spinner.sprite);
+		Assert.Equal(x, scroll.mainTextureOffset.x);
 		NoErrors();
 	}
 
 	[Fact]
 	public void PingPongEasesAndBillboardFacesCamera()
 	{
-		Wait(3);
-		GameObject p = New("Bob");
-		PingPongPosition pos = p.AddComponent<PingPongPosition>();
-		pos.toPosition = new Vector3(10, 0, 0);
-		GameObject r = New("Swing");
-		PingPongRotation rot = r.AddComponent<PingPongRotation>();
-		rot.toRotation = new Vector3(0, 90, 0);
-		rot.useUnscaledTime = true;
-		GameObject sign = Scenes.Child(new GameObject("Post"), "Sign");
-		sign.AddComponent<Billboard>();
-		p.SetActive(true);
-		r.SetActive(true);
-
+		ToMap();
+		Assert.True(Vector3.Distance(-Camera.main.transform.forward, Find("BillboardSign").transform.forward) < 0.001f);
+		// Enabled again, the daily diamond starts its half turn over: eased, and still while paused.
+		GameObject diamond = Find("DailyDiamond");
+		diamond.SetActive(false);
+		diamond.SetActive(true);
+		Wait(0.5f);
+		Assert.Equal(90, diamond.transform.eulerAngles.y, 0.5);
 		Time.timeScale = 0;
 		Wait(0.5f);
-		Assert.Equal(0f, p.transform.position.x);
-		Assert.Equal(45, r.transform.eulerAngles.y, 0.1);
-		Assert.True(Vector3.Distance(-Camera.main.transform.forward, sign.transform.forward) < 0.001f);
-
+		Assert.Equal(90, diamond.transform.eulerAngles.y, 0.5);
 		Time.timeScale = 1;
+
+		// The gate's coin indicator bobs half a unit up and back.
+		PlayLevel(0);
+		GameObject bob = LevelManager.instance.levelGate.coinIndicator;
+		bob.SetActive(false);
+		bob.SetActive(true);
 		Wait(0.25f);
-		Assert.Equal(5 * (1 - Math.Cos(Math.PI / 4)), p.transform.position.x, 0.01);
+		Assert.Equal(3 + 0.25 * (1 - Math.Cos(Math.PI / 4)), bob.transform.localPosition.y, 0.01);
 		Wait(0.75f);
-		Assert.Equal(10, p.transform.position.x, 0.01);
-		Wait(2.5f);
-		Assert.Equal(0, p.transform.position.x, 0.01);
+		Assert.Equal(3.5, bob.transform.localPosition.y, 0.01);
+		Wait(2f);
+		Assert.Equal(3, bob.transform.localPosition.y, 0.01);
 		NoErrors();
 	}
 
 	[Fact]
 	public void CityBackgroundFadesByDistance()
 	{
-		Wait(3);
-		GameObject go = New("City");
-		CityBackground city = go.AddComponent<CityBackground>();
-		Transform follow = new GameObject("Follow").transform;
-		city.transformToFollow = follow;
-		Renderer near = Mesh(new GameObject("Near")), far = Mesh(new GameObject("Far"));
-		city.backgrounds = new Renderer[] { near, far };
-		city.mapGrid = Mesh(new GameObject("Grid"));
-		city.leftLight = new GameObject("L").AddComponent<Light>();
-		city.rightLight = new GameObject("R").AddComponent<Light>();
-		city.transitionDistances = new[] { 100f, 200f };
-		city.gridColors = city.fogColors = city.leftLightColors = city.rightLightColors = new[] { Color.red, Color.blue };
-		go.SetActive(true);
+		ToMap();
+		CityBackground city = UnityEngine.Object.FindObjectOfType<CityBackground>();
+		Transform follow = city.transformToFollow;
+		Assert.Same(Camera.main.transform, follow);
+		MainMenuManager.instance.mapCamera.enabled = false;
+		Renderer near = city.backgrounds[0], far = city.backgrounds[1];
 
-		follow.position = new Vector3(0, 0, 97.5f);
+		follow.position = new Vector3(0, 0, 117.5f);
 		Host.Frame();
 		Assert.Equal(0.5f, near.material.color.a, 0.001);
 		Assert.Equal(1f, far.material.color.a);
-		Assert.Equal(Color.Lerp(Color.blue, Color.red, 0.5f), RenderSettings.fogColor);
-		Assert.Equal(Color.Lerp(Color.blue, Color.red, 0.5f), city.leftLight.color);
+		Assert.Equal(Color.Lerp(city.fogColors[1], city.fogColors[0], 0.5f), RenderSettings.fogColor);
+		Assert.Equal(Color.Lerp(city.leftLightColors[1], city.leftLightColors[0], 0.5f), city.leftLight.color);
 
 		follow.position = new Vector3(0, 0, 150);
 		Host.Frame();
 		Assert.Equal(0f, near.material.color.a);
 		Assert.Equal(1f, far.material.color.a);
-		Assert.Equal(Color.blue, RenderSettings.fogColor);
-		Assert.Equal(Color.blue, city.rightLight.color);
+		Assert.Equal(city.fogColors[1], RenderSettings.fogColor);
+		Assert.Equal(city.rightLightColors[1], city.rightLight.color);
 
 		follow.position = new Vector3(0, 0, 250);
 		Host.Frame();

@@ -1,3 +1,4 @@
+using Example;
 using UnityEngine;
 using Xunit;
 
@@ -11,15 +12,10 @@ public class CameraTests : GameTest
 		Assert.InRange(actual, expected - tol, expected + tol);
 	}
 
-	static Touch T(float x, float y, int taps = 1)
+	/// <summary>The example's touch command ("X Y" pairs, none lifts the fingers), then one frame.</summary>
+	static void Frame(string fingers = "")
 	{
-		return new Touch { position = new Vector2(x, y), tapCount = taps };
-	}
-
-	/// <summary>Sets the touches for one frame.</summary>
-	static void Frame(params Touch[] touches)
-	{
-		Input.SetTouches(touches);
+		Program.Run("touch " + fingers);
 		Host.Frame();
 	}
 
@@ -75,16 +71,18 @@ public class CameraTests : GameTest
 	{
 		Level();
 		float d = Cam.currentDistance;
-		Frame(T(440, 960), T(640, 960));
-		Frame(T(430, 960), T(650, 960));
+		Frame("440 960 640 960");
+		Frame("430 960 650 960");
 		Assert.InRange(Cam.currentDistance, Cam.minDist + 1, d - 1);
 		d = Cam.currentDistance;
-		Frame(T(440, 960), T(640, 960));
+		Frame("440 960 640 960");
 		Assert.InRange(Cam.currentDistance, d + 1, Cam.maxDist);
 		Frame();
+		// Long enough after the lift that the next touch is no second tap.
+		Wait(0.5f);
 		Vector3 target = Cam.GetTarget();
-		Frame(T(540, 960));
-		Frame(T(550, 960));
+		Frame("540 960");
+		Frame("550 960");
 		Assert.True(Cam.GetTarget().x < target.x - 1);
 		Near(target.z, Cam.GetTarget().z);
 		Frame();
@@ -94,13 +92,23 @@ public class CameraTests : GameTest
 	public void DoubleTapSnapsToFartherLimit()
 	{
 		Level();
-		Frame(T(540, 960, 2));
+		DoubleTap();
+		Assert.Equal(2, Input.GetTouch(0).tapCount);
 		Assert.Equal(Cam.minDist, Cam.currentDistance);
-		Frame(T(540, 960, 2));
+		Frame("540 960");
 		Assert.Equal(Cam.minDist, Cam.currentDistance);
 		Frame();
-		Frame(T(540, 960, 2));
+		Wait(0.5f);
+		DoubleTap();
 		Assert.Equal(Cam.maxDist, Cam.currentDistance);
+	}
+
+	/// <summary>Touch, lift, and touch again 2 frames later, near the same spot.</summary>
+	static void DoubleTap()
+	{
+		Frame("540 960");
+		Frame();
+		Frame("545 960");
 	}
 
 	[Fact]
@@ -157,12 +165,23 @@ public class CameraTests : GameTest
 		Wait(2);
 		// A tenth of the screen at pan speed 8 (distance 40 of 10-50).
 		Assert.Equal(buttons[3].transform.position.z + 0.8f, MapTarget().z, 1);
+		NoErrors();
+	}
 
-		Application.isEditor = false;
-		Frame(new Touch { position = new Vector2(540, 960), deltaPosition = new Vector2(-108, 0) });
+	[Fact]
+	public void MapCameraFollowsFingerUntilItStops()
+	{
+		ToMap();
+		Wait(1);
+		float x = MapTarget().x;
+		Frame("540 960");
+		Frame("432 960");
+		// Held still for a second: deltaPosition is zero again, so the pan stops at a tenth of the screen.
+		Wait(1);
+		Assert.Equal(Vector2.zero, Input.GetTouch(0).deltaPosition);
 		Frame();
 		Wait(2);
-		Assert.Equal(0.8f, MapTarget().x, 1);
+		Assert.Equal(x + 0.8f, MapTarget().x, 1);
 		NoErrors();
 	}
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using Example;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -9,22 +8,6 @@ using T = TutorialSystem.Tutorial;
 
 public class MenuTests : GameTest
 {
-	static Menu NewMenu(Menu.Mode mode, Menu.HorizontalDirection h, Menu.VerticalDirection v)
-	{
-		GameObject go = Scenes.Child(Find("Canvas"), mode.ToString());
-		go.SetActive(false);
-		RectTransform rt = go.AddComponent<RectTransform>();
-		rt.sizeDelta = new Vector2(400, 300);
-		rt.anchoredPosition = new Vector2(10, 20);
-		Menu m = go.AddComponent<Menu>();
-		m.mode = mode;
-		m.horizontalDirection = h;
-		m.verticalDirection = v;
-		m.showTime = 0.5f;
-		go.SetActive(true);
-		return m;
-	}
-
 	static int Events(string name, string key, object value)
 	{
 		return Analytics.sentEvents.Count(e => e.Key == name && e.Value[key].Equals(value));
@@ -73,30 +56,30 @@ public class MenuTests : GameTest
 	public void MoveAndFadeMenusRunWhilePaused()
 	{
 		Wait(3);
-		Menu move = NewMenu(Menu.Mode.MOVE, Menu.HorizontalDirection.LEFT, Menu.VerticalDirection.STATIONARY);
-		Menu fade = NewMenu(Menu.Mode.FADE, Menu.HorizontalDirection.STATIONARY, Menu.VerticalDirection.DOWN);
-		Vector3 home = new Vector3(10, 20, 0), left = new Vector3(-640, 20, 0), down = new Vector3(10, -2450, 0);
-		Assert.Equal(left, move.rectTransform.anchoredPosition3D);
+		// A popup slides up from below the screen; a screen fades, parked below while hidden.
+		Menu move = MenuManager.instance.loginFailedMenu, fade = MenuManager.instance.mapMenu;
+		Vector3 home = Vector3.zero, below = new Vector3(0, -3570, 0), down = new Vector3(0, -4090, 0);
+		Assert.Equal(below, move.rectTransform.anchoredPosition3D);
 		Assert.Equal(down, fade.rectTransform.anchoredPosition3D);
 
 		Time.timeScale = 0;
 		move.Show();
 		fade.Show();
 		Assert.Equal(home, fade.rectTransform.anchoredPosition3D);
-		Wait(0.25f);
-		Assert.Equal(-315, move.rectTransform.anchoredPosition.x, 1);
+		Wait(0.2f);
+		Assert.Equal(-1785, move.rectTransform.anchoredPosition.y, 1);
 		Assert.Equal(0.5, fade.canvasGroup.alpha, 0.01);
-		Wait(0.3f);
+		Wait(0.25f);
 		Assert.Equal(home, move.rectTransform.anchoredPosition3D);
 		Assert.Equal(1f, fade.canvasGroup.alpha);
 
 		move.Hide();
 		fade.Hide();
-		Wait(0.25f);
+		Wait(0.2f);
 		Assert.Equal(home, fade.rectTransform.anchoredPosition3D);
 		Assert.Equal(0.5, fade.canvasGroup.alpha, 0.01);
-		Wait(0.3f);
-		Assert.Equal(left, move.rectTransform.anchoredPosition3D);
+		Wait(0.25f);
+		Assert.Equal(below, move.rectTransform.anchoredPosition3D);
 		Assert.Equal(down, fade.rectTransform.anchoredPosition3D);
 		Assert.Equal(0f, fade.canvasGroup.alpha);
 
@@ -167,17 +150,19 @@ public class MenuTests : GameTest
 	{
 		ToMap();
 		PlayLevel(0);
-		GameObject go = Scenes.Child(LevelManager.instance.player.gameObject, "Hand");
-		Image sprite = go.AddComponent<Image>();
-		sprite.enabled = false;
-		go.AddComponent<TutorialHand>().handSprite = sprite;
-		Wait(0.5f);
+		GameObject go = Find("TutorialHand");
+		Image sprite = go.GetComponent<TutorialHand>().handSprite;
 		Assert.True(sprite.enabled);
-		Assert.Equal(-2.5, go.transform.localPosition.z, 0.1);
-		Wait(0.7f);
-		Assert.Equal(-5, go.transform.localPosition.z, 0.01);
-		Wait(0.5f);
-		Assert.True(go.transform.localPosition.z > -1);
+		// Each 1.5-second round the hand slides 5 units back from the ball, stays, then starts over.
+		float min = 0, max = -5;
+		for (float t = 0; t < 1.6f; t += Time.deltaTime)
+		{
+			Host.Frame();
+			min = Mathf.Min(min, go.transform.localPosition.z);
+			max = Mathf.Max(max, go.transform.localPosition.z);
+		}
+		Assert.Equal(-5, min, 0.01);
+		Assert.True(max > -0.5f);
 
 		Drag(0, -300);
 		Wait(0.2f);
