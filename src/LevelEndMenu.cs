@@ -166,6 +166,10 @@ public class LevelEndMenu : Menu
 
 	public void MenuButton()
 	{
+		if(!endRoutineFinished)
+		{
+			FinishEndRoutine();
+		}
 		HideInstantly();
 		ApplicationManager.instance.LoadMainMenu();
 	}

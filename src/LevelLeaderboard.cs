@@ -85,7 +85,7 @@ public class LevelLeaderboard : MonoBehaviour
 		for (int i = 0; i < rows.Length && i < _leaderboard.entries.Count; i++)
 		{
 			Leaderboard.Entry entry = _leaderboard.entries[i];
-			if (entry.playerName != PlayerData.PlayerName())
+			if (entry.facebookId != PlayerData.FacebookUserID())
 				continue;
 
 			entry.value = newScore;

@@ -78,6 +78,7 @@ public class Player : MonoBehaviour
     Vector3 _dragStartPos;
     Ray _mouseRay;
     float _lastLaunchTime;
+    bool _pressCountedMove;
     float _xRotAmount;
     int _aimLineLayerMask;
 
@@ -129,8 +130,8 @@ public class Player : MonoBehaviour
         startPosStack.Push(transform.position);
 
         controllingDrag = true;
-        // CheckVelocity runs until the ball stops and then reports the stop, so it must start only
-        // once per real launch.
+        // CheckVelocity runs until the ball stops and then reports the stop. A teleport starts it
+        // again; PlayerStatus counts the end of a move once.
         StartCoroutine(CheckVelocity());
         StartCoroutine(CheckMagnetAffectionTime());
 
@@ -371,9 +372,10 @@ public class Player : MonoBehaviour
 
             if (!LevelManager.instance.superModeActive)
             {
-                // The move counts on press; every failed release in MouseUp subtracts it again, so
-                // both sides must stay paired.
+                // The move counts on press; a failed release in MouseUp gives back only a move its
+                // own press counted.
                 LevelManager.instance.playerStatus.moveIndex++;
+                _pressCountedMove = true;
             }
         }
     }
@@ -394,6 +396,8 @@ public class Player : MonoBehaviour
         }
 
         DisableAimObjects();
+        int counted = _pressCountedMove ? 1 : 0;
+        _pressCountedMove = false;
 
         if (dragging)
         {
@@ -423,20 +427,20 @@ public class Player : MonoBehaviour
                 else
                 {
                     // A drag too short to launch gives the move back.
-                    LevelManager.instance.playerStatus.moveIndex -= 1;
+                    LevelManager.instance.playerStatus.moveIndex -= counted;
                     CancelMove();
                 }
             }
             else
             {
-                LevelManager.instance.playerStatus.moveIndex -= 1;
+                LevelManager.instance.playerStatus.moveIndex -= counted;
                 CancelMove();
             }
         }
         else
         {
-            // A release with no drag in progress also subtracts a move.
-            LevelManager.instance.playerStatus.moveIndex -= 1;
+            // A counted press whose drag the earlier release's timer ended gives its move back.
+            LevelManager.instance.playerStatus.moveIndex -= counted;
             CancelMove();
         }
     }

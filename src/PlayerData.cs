@@ -841,9 +841,9 @@ public partial class PlayerData : MonoBehaviour
 						
 						if(!playerAlreadyPresent)
 						{
-							// The player is appended with rank 1 whatever their position in the
-							// list, using the device total score.
-							board.entries.Add(new Leaderboard.Entry{ playerName = PlayerData.PlayerName(), facebookId = PlayerData.FacebookUserID(), rank = 1, value = (long) PlayerData.GetInt("totalScore") });
+							// The player is appended last with rank Count + 1, using the device total
+							// score.
+							board.entries.Add(new Leaderboard.Entry{ playerName = PlayerData.PlayerName(), facebookId = PlayerData.FacebookUserID(), rank = (board.entries.Count + 1), value = (long) PlayerData.GetInt("totalScore") });
 						}
 						
 						callback(board);

@@ -38,6 +38,7 @@ public class PlayerStatus : MonoBehaviour
 	#region Private Variables
 
 	AudioSource _audio;
+	bool _moveEnded;
 
 	#endregion
 
@@ -69,6 +70,7 @@ public class PlayerStatus : MonoBehaviour
 	public void ResetMove()
 	{
 		collectiblesThisMove = 0;
+		_moveEnded = false;
 	}
 
 	/// <summary>
@@ -77,6 +79,12 @@ public class PlayerStatus : MonoBehaviour
 	/// </summary>
 	public void OnPlayerStopped()
 	{
+		// A teleport restarts the player's stop check, so a move may report its end twice; it counts once.
+		if(_moveEnded)
+		{
+			return;
+		}
+		_moveEnded = true;
 		BonusPerRound.ValueShotSettings shot;
 		if(collectiblesThisMove > 0 && GetBestValueShot(out shot))
 		{

@@ -28,7 +28,7 @@ namespace Soomla.Store
 
 		public virtual void Take(int amount)
 		{
-			SetBalance(GetBalance() - amount, -amount, true);
+			ResetBalance(System.Math.Max(GetBalance() - amount, 0));
 		}
 
 		public void ResetBalance(int balance, bool notify = true)

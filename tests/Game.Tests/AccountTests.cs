@@ -59,7 +59,7 @@ public abstract class ServerTest : GameTest
 	protected void Connect(bool menu = false)
 	{
 		if (menu)
-			Call("FBConnectMenu", "Connect");
+			Get<Button>("FBConnectMenu.ConnectButton").onClick.Invoke();
 		else
 			PlayerData.ConnectToFacebook();
 		Wait(0.1f);
@@ -81,20 +81,24 @@ public class AccountTests : ServerTest
 		Assert.True(PlayerData.IsLoggedIn());
 		Assert.StartsWith("serverAuthCode-g1", Str(Requests("GooglePlusConnectRequest")[0], "code"));
 
+		// The main menu's Facebook button asks first.
+		Get<Button>("MainMenu.FacebookButton").onClick.Invoke();
+		Assert.True(MenuManager.instance.fbConnectMenu.IsShown());
 		SignInFacebook(true);
+		Assert.False(MenuManager.instance.fbConnectMenu.IsShown());
 		Assert.True(PlayerData.IsConnectedToFacebook());
 		Assert.True(PlayerData.ChoseToConnectFacebook());
 		Assert.Equal("Jane", PlayerData.PlayerName());
 		Assert.Equal("me", PlayerData.FacebookUserID());
 		Assert.Equal("token", Str(Requests("FacebookConnectRequest")[0], "accessToken"));
 
-		PlayerData.LogoutFromFacebook();
+		Get<Button>("MainMenu.FacebookLogoutButton").onClick.Invoke();
 		Assert.False(PlayerData.IsConnectedToFacebook());
 		Assert.False(FB.IsLoggedIn);
 		Assert.False(PlayerData.ChoseToConnectFacebook());
 		Assert.Equal("", PlayerData.FacebookUserID());
 
-		PlayerData.LogoutFromPlatformSocial();
+		Get<Button>("MainMenu.PlayGamesLogoutButton").onClick.Invoke();
 		Assert.False(PlayerData.IsConnectedToPlatformSocial());
 		Assert.False(PlayerData.ChoseToConnectPlatformSocial());
 		Assert.False(Social.localUser.authenticated);

@@ -94,8 +94,25 @@ public class LeaderboardTests : ServerTest
 		Assert.Equal("Ann1:9000,Jane2:1400", Names(SumBoard()));
 		// The player missing from the answer is added from the device.
 		Replies["LeaderboardDataRequest"] = Board("score", ("Ann", "a", 1, 9000));
-		Assert.Equal("Ann1:9000,Jane1:1500", Names(SumBoard()));
+		Assert.Equal("Ann1:9000,Jane2:1500", Names(SumBoard()));
 		NoErrors();
+	}
+
+	[Fact]
+	public void EndMenuRowRollsUpAfterLogout()
+	{
+		Wait(3);
+		SignInFacebook();
+		PlayerData.LogoutFromFacebook();
+		ToMap();
+		PlayLevel(0);
+		Drag(0, -300);
+		Wait(1);
+		Send("FinishArea", "OnTriggerEnter", "Player");
+		Wait(8);
+		LevelLeaderboard.Row row = MenuManager.instance.levelEndMenu.levelLeaderboard.rows[0];
+		Assert.Equal("You", row.nameText.text);
+		Assert.Equal("4000", row.scoreText.text);
 	}
 
 	[Fact]

@@ -106,6 +106,20 @@ public class LevelEndTests : GameTest
 	}
 
 	[Fact]
+	public void MenuButtonDuringRollUpPostsResult()
+	{
+		Play(0);
+		Drag(0, -300);
+		Wait(1);
+		Finish(1);
+		Wait(1);
+		Call("LevelEndMenu", "MenuButton");
+		Assert.Equal(4100, PlayerData.GetLevelScoreFromDevice(0));
+		Assert.Equal(4100, PlayerData.GetInt("totalScore"));
+		Assert.Equal(1, PlayerData.GetLastLevelUnlocked());
+	}
+
+	[Fact]
 	public void LevelUpMenuComesBeforeEndMenu()
 	{
 		ToMap();

@@ -48,14 +48,6 @@ public class LevelPlayTests : GameTest
 		c.gameObject.SendMessage(message, P.mainCollider);
 	}
 
-	static GameObject New<T>(string name, Vector3 pos) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = pos;
-		go.AddComponent<T>();
-		return go;
-	}
-
 	[Fact]
 	public void AimAndLaunch()
 	{
@@ -104,6 +96,20 @@ public class LevelPlayTests : GameTest
 	}
 
 	[Fact]
+	public void RefusedPressGivesNoMoveBack()
+	{
+		Play(0);
+		LevelManager.instance.level.moveCount = 1;
+		Launch(new Vector3(0, 0, -3.75f));
+		Wait(6);
+		Tap("PlayerTap");
+		Assert.Equal(1, S.moveIndex);
+		Launch(new Vector3(0, 0, -3.75f));
+		Assert.False(P.IsMoving());
+		Assert.True(MenuManager.instance.menuMoves.IsShown());
+	}
+
+	[Fact]
 	public void CollectCoins()
 	{
 		Play(0);
@@ -143,6 +149,18 @@ public class LevelPlayTests : GameTest
 		Assert.Same(S.digitSprites[1], S.comboText.firstDigit.sprite);
 		Assert.Same(S.digitSprites[2], S.comboText.secondDigit.sprite);
 		Assert.True(S.comboText.secondDigit.enabled);
+	}
+
+	[Fact]
+	public void TeleportedMoveEndsOnce()
+	{
+		Play(1);
+		Launch(new Vector3(0, 0, -3.75f));
+		Coins(1, 2, 3);
+		Send("TeleportA", "OnTriggerEnter", "Player");
+		Wait(10);
+		Assert.False(P.IsMoving());
+		Assert.Equal(500, S.bonusScore);
 	}
 
 	[Fact]
@@ -254,53 +272,45 @@ public class LevelPlayTests : GameTest
 	[Fact]
 	public void TimedTriggerGate()
 	{
-		Play(0);
-		GameObject go = New<BoxCollider>("TimedGate", new Vector3(10, 0, 30));
-		go.AddComponent<AudioSource>();
-		LevelGate gate = go.AddComponent<LevelGate>();
-		Scenes.Fill(gate);
-		TimedTrigger timer = go.AddComponent<TimedTrigger>();
-		timer.firstTime = 1f;
-		timer.time = 2f;
-		gate.coinsToCollect = 1;
-		Coins(1);
-		Wait(0.5f);
+		Play(1);
+		LevelGate gate = Get<LevelGate>("TimedGate");
+		BoxCollider box = gate.GetComponent<BoxCollider>();
 		Assert.True(gate.buttonIndicator.activeSelf);
 		Assert.False(gate.coinIndicator.activeSelf);
-		Assert.True(go.GetComponent<BoxCollider>().enabled);
-		Wait(1f);
-		Assert.False(go.GetComponent<BoxCollider>().enabled);
-		Near(90f, gate.leftGate.transform.rotation.eulerAngles.y);
-		Wait(2f);
-		Assert.True(go.GetComponent<BoxCollider>().enabled);
-		Near(1f, gate.leftGate.transform.forward.z);
+		// Its timer opens it every other 3 seconds, though it needs no coins.
+		for (int i = 0; i < 400 && box.enabled; i++)
+			Host.Frame();
+		Wait(0.5f);
+		Assert.False(box.enabled);
+		Near(180f, gate.leftGate.transform.rotation.eulerAngles.y);
 		Assert.False(S.gateOpened);
+		Wait(3f);
+		Assert.True(box.enabled);
+		Near(90f, gate.leftGate.transform.rotation.eulerAngles.y);
 		// Once the gate is gone the timer stops.
 		Object.Destroy(gate);
-		Wait(2f);
-		Assert.True(go.GetComponent<BoxCollider>().enabled);
+		Wait(4f);
+		Assert.True(box.enabled);
 		NoErrors();
 	}
 
 	[Fact]
 	public void TeleportPair()
 	{
-		Play(0);
-		Teleport a = MakeTeleport(new Vector3(10, 5, 20)), b = MakeTeleport(new Vector3(25, 5, 40));
-		a.other = b;
-		b.other = a;
+		Play(1);
+		Teleport a = Get<Teleport>("TeleportA"), b = Get<Teleport>("TeleportB");
 		Launch(new Vector3(0, 0, -3.75f));
 		Wait(0.1f);
 		Vector3 v = P.rigidbody.velocity;
 		float y = P.transform.position.y;
 		Enter(a);
-		Assert.Equal(new Vector3(10, y, 20), P.transform.position);
+		Assert.Equal(new Vector3(a.transform.position.x, y, a.transform.position.z), P.transform.position);
 		Assert.False(P.meshRenderer.enabled);
 		Assert.False(P.mainCollider.enabled);
 		Assert.True(P.BeingControlled());
 		for (int i = 0; i < 200 && P.beingTeleported; i++)
 			Host.Frame();
-		Assert.Equal(new Vector3(25, y, 40), P.transform.position);
+		Assert.Equal(new Vector3(b.transform.position.x, y, b.transform.position.z), P.transform.position);
 		Assert.Equal(v, P.rigidbody.velocity);
 		Assert.True(P.meshRenderer.enabled);
 		Wait(0.3f);
@@ -313,20 +323,13 @@ public class LevelPlayTests : GameTest
 		NoErrors();
 	}
 
-	static Teleport MakeTeleport(Vector3 pos)
-	{
-		GameObject go = New<AudioSource>("Teleport", pos);
-		Teleport t = go.AddComponent<Teleport>();
-		t.particleSystemObject = new GameObject("TeleportParticles");
-		return t;
-	}
-
 	[Fact]
 	public void TrapUndoesMove()
 	{
-		Play(0);
+		Play(1);
 		Vector3 start = P.transform.position;
-		Trap trap = New<BoxCollider>("Trap", Vector3.zero).AddComponent<Trap>();
+		Trap trap = Get<Trap>("Trap");
+		Assert.True(trap.GetComponent<Collider>().isTrigger);
 		Launch(new Vector3(0, 0, -3.75f));
 		Wait(6);
 		Vector3 second = P.transform.position;

@@ -76,6 +76,23 @@ public class LivesAndAdsTests : GameTest
 	}
 
 	[Fact]
+	public void LivesStopAtZero()
+	{
+		PlayerData.SetLastLevelUnlocked(2);
+		ToMap();
+		SetLives(1);
+		PlayLevel(0);
+		Drag(0, -300);
+		Pause("RetryButton");
+		Wait(7);
+		Drag(0, -300);
+		Pause("MainMenuButton");
+		Wait(3);
+		Assert.Equal(0, PlayerData.GetLifeCount());
+		Assert.Equal("0", Menus.socialHUD.livesText.text);
+	}
+
+	[Fact]
 	public void RegenerationFromOldDeadlineUpToMax()
 	{
 		ToMap();

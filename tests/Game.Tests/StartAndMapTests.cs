@@ -124,7 +124,11 @@ public class StartAndMapTests : ServerTest
 		GameObject diamond = Find("DailyDiamond");
 		Replies["PushRegistrationRequest"] = "";
 		Tap("DailyDiamond");
-		Wait(1);
+		// It flies to where the HUD's gem icon stands on screen.
+		Wait(0.4f);
+		Vector2 icon = MenuManager.instance.menuCamera.WorldToScreenPoint(MenuManager.instance.socialHUD.gemImage.transform.position);
+		Assert.InRange(Vector2.Distance(icon, Camera.main.WorldToScreenPoint(diamond.transform.position)), 0f, 100f);
+		Wait(0.6f);
 		Assert.False(diamond.activeSelf);
 		Assert.Equal(6, PlayerData.GetGemCount());
 		Assert.True(PlayerData.DailyDiamondCollected());
