@@ -262,7 +262,7 @@ namespace Example
 			mm.loadingScreen = Screen<Menu>(canvas, "LoadingScreen");
 			mm.loadingScreenTransparent = Screen<Menu>(canvas, "LoadingScreenTransparent");
 			ImageSpritesheetAnimator spinner = UI<ImageSpritesheetAnimator>(mm.loadingScreen.gameObject, "LoadingScreen.spinner");
-			spinner.image = spinner.gameObject.AddComponent<Image>();
+			spinner.gameObject.AddComponent<Image>();
 			spinner.sprites = new[] { Blank("Spinner0"), Blank("Spinner1"), Blank("Spinner2"), Blank("Spinner3") };
 			mm.popupCurtain = UI<Image>(canvas, "PopupCurtain");
 			mm.popupCurtain.color = new Color(0f, 0f, 0f, 0f);
@@ -398,7 +398,6 @@ namespace Example
 		static T Panel<T>(GameObject canvas, string name, Menu.Mode mode, Menu.VerticalDirection from, Vector2 size, bool shown) where T : Menu
 		{
 			GameObject go = Child(canvas, name);
-			go.SetActive(false);
 			go.AddComponent<RectTransform>().sizeDelta = size;
 			return Before<T>(go, menu =>
 			{
