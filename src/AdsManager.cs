@@ -112,9 +112,8 @@ public class AdsManager : MonoBehaviour
 
 		AfterInterstitial = after;
 		countToInterstitials--;
-		// The counter is checked only for == 0. Once a show attempt fails, it keeps going negative
-		// and only the time rule can bring an ad.
-		if(countToInterstitials == 0 || Time.time > nextInterstitialTime)
+		// Once the counter reaches 0, an ad stays due until one is shown and resets it.
+		if(countToInterstitials <= 0 || Time.time > nextInterstitialTime)
 		{
 			if(interstitial.IsLoaded()) 
 			{
@@ -158,8 +157,8 @@ public class AdsManager : MonoBehaviour
 
 	private void LoadNewInterstitial()
 	{
-		// The old ad is destroyed only if it had loaded before it is replaced.
-		if(interstitial != null && interstitial.IsLoaded())
+		// The old ad is destroyed before it is replaced, loaded or not.
+		if(interstitial != null)
 		{
 			interstitial.Destroy();
 		}

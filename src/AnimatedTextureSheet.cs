@@ -21,6 +21,7 @@ public class AnimatedTextureSheet : MonoBehaviour {
 
 	#region Core Methods
 	void OnEnable() {
+		StopAllCoroutines();
 		_meshRenderer = GetComponent<Renderer>();
 		if (inverted) {
 			StartCoroutine(AnimateInverted());
@@ -54,9 +55,8 @@ public class AnimatedTextureSheet : MonoBehaviour {
 				}
 			}
 
-			// V counts down from the top, so row 0 uses offset sizeY*tilesY, which is 1.0 and
-			// wraps to the top row.
-			offset = new Vector2((sizeX) * _currentX, (sizeY) * (tilesY) - (sizeY * _currentY));
+			// V counts down from the top, so row 0 uses offset sizeY*(tilesY-1), the top row.
+			offset = new Vector2((sizeX) * _currentX, (sizeY) * (tilesY - 1) - (sizeY * _currentY));
 
 			_meshRenderer.material.mainTextureOffset = offset;
 
@@ -84,7 +84,7 @@ public class AnimatedTextureSheet : MonoBehaviour {
 				}
 			}
 
-			offset = new Vector2((sizeX) * _currentX, (sizeY) * (tilesY) - (sizeY * _currentY));
+			offset = new Vector2((sizeX) * _currentX, (sizeY) * (tilesY - 1) - (sizeY * _currentY));
 
 			_meshRenderer.material.mainTextureOffset = offset;
 

@@ -67,6 +67,7 @@ public class IAPMenuLives : PopupMenu
 		{
             infiniteLivesButton.SetActive(false);
 			Close();
+			return;
 		}
 
 		SoomlaStore.StartIabServiceInBg();

@@ -133,7 +133,7 @@ public class LastCollectibleDetector : MonoBehaviour
             Vector3 playerDir = _player.rigidbody.velocity.normalized;
             float dot = Vector3.Dot(dir, playerDir);
 
-            while (_player.rigidbody.velocity.magnitude > playerMinSpeed && ShouldDoSlowdown() && !collectible.IsCollected())
+            while (_player.rigidbody.velocity.magnitude > playerMinSpeed && ShouldDoSlowdown() && !collectible.IsCollected() && timeInSlowdown < maxTimeInSlowdown)
             {
                 diff = colliderPos - transform.position;
                 dir = diff.normalized;

@@ -45,9 +45,6 @@ public class LevelButtonSpawner : MonoBehaviour
 		while (PlayerData.instance == null)
 			yield return new WaitForEndOfFrame();
 
-		PlayerData.AddToAfterAllLogins(UnlockLevels);
-		PlayerData.AddToAfterFacebookLogin(GetLevelProgressLeaderboards);
-		PlayerData.AddToAfterFacebookLogout(DisableAvatars);
 		yield return new WaitForEndOfFrame();
 
 		var prefabRot = levelButtonPrefab.transform.rotation;
@@ -104,12 +101,16 @@ public class LevelButtonSpawner : MonoBehaviour
 			MainMenuManager.instance.mapCamera.SetTargetZ(targetZ);
 		}
 		else
-			lastLevel = PlayerData.GetLastLevelPlayed();
+			lastLevel = Mathf.Clamp(PlayerData.GetLastLevelPlayed(), 0, levelButtons.Length - 1);
 		
 		var dailyDiamond = FindObjectOfType<DailyDiamond>();
 		if (dailyDiamond)
 			dailyDiamond.transform.position = levelButtons[lastLevel].transform.position + Vector3.up * 4.5f;
 
+		// Hooked once the buttons and avatars they touch exist.
+		PlayerData.AddToAfterAllLogins(UnlockLevels);
+		PlayerData.AddToAfterFacebookLogin(GetLevelProgressLeaderboards);
+		PlayerData.AddToAfterFacebookLogout(DisableAvatars);
 		_isInitialized = true;
 
 			
@@ -175,7 +176,7 @@ public class LevelButtonSpawner : MonoBehaviour
 			}
 
 			// The player's own leaderboard value unlocks that many levels from the start.
-			for (int i = 0; i < highestValue; i++)
+			for (int i = 0; i < highestValue && i < levelButtons.Length; i++)
 				levelButtons[i].SetUnlocked();
 
 		});

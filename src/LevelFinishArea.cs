@@ -17,14 +17,14 @@ public class LevelFinishArea : MonoBehaviour
 	void OnTriggerEnter(Collider collider)
 	{
 		Player player = collider.GetComponent<Player>();
-		if(player)
+		if(player && enabled)
 		{
 			int emission = Mathf.RoundToInt(Mathf.Lerp(minEmission, maxEmission, LevelManager.instance.CoinCollectionPercentage()));
 
 			particles.maxParticles = emission;
 			particles.Play();
 			startAudioSource.Play();
-			endAudioSource.PlayDelayed(1);
+			endAudioSource.PlayDelayed(timeToEnd);
 
 			// Removes 90% of the ball's velocity so it settles in the finish area.
 			player.rigidbody.AddForce(-player.rigidbody.velocity * 0.9f, ForceMode.VelocityChange);

@@ -145,7 +145,9 @@ public class Menu : MonoBehaviour
                 // while it fades and an alpha-0 panel is not left over the screen.
                 LeanTween.delayedCall(showTime, () =>
                 {
-                    rectTransform.anchoredPosition = offscreenPos;
+                    // Shown again meanwhile: it stays in place.
+                    if (!isShown)
+                        rectTransform.anchoredPosition = offscreenPos;
                 }).setUseEstimatedTime(true);
                 break;
         }
@@ -243,7 +245,7 @@ public class Menu : MonoBehaviour
 
         // With both directions STATIONARY, x and y stay 0, so a MOVE menu never leaves its shown
         // position.
-        offscreenPos = origPos + new Vector3(x, y, origPos.z);
+        offscreenPos = origPos + new Vector3(x, y, 0);
 
         // A menu shown at start stays where it was placed, and its alpha is not touched.
         isShown = showInBeginning;

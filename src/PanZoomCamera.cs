@@ -103,7 +103,7 @@ public class PanZoomCamera : MonoBehaviour
         this._startDone = false;
         transform.rotation = this._originalRotation;
         currentDistance = startDist;
-        Ray ray = GetComponent<Camera>().ViewportPointToRay(Vector3.zero);
+        Ray ray = GetComponent<Camera>().ViewportPointToRay(new Vector3(0.5f, 0.5f, 0));
         float enter = 0;
         if (LevelManager.instance.player.centerPlane.Raycast(ray, out enter))
         {
@@ -122,6 +122,7 @@ public class PanZoomCamera : MonoBehaviour
         {
             this._startDone = true;
             this.currentDistance = startDist;
+            doAfter();
             return;
         }
         transform.position = GetTargetPositionWithOffset();
@@ -145,7 +146,9 @@ public class PanZoomCamera : MonoBehaviour
         float distanceRatio = (this.currentDistance - minDist) / (maxDist - minDist);
         // Follow is fastest when close in and slowest when far out; panning and zooming go the
         // other way.
-        this.followSpeed = Mathf.Lerp(this.maxFollowSpeed, this.minFollowSpeed, distanceRatio);
+        // The level's round trip keeps its own high follow speed until it is done.
+        if (this._startDone)
+            this.followSpeed = Mathf.Lerp(this.maxFollowSpeed, this.minFollowSpeed, distanceRatio);
         this.panSpeed = Mathf.Lerp(this.minPanSpeed, this.maxPanSpeed, distanceRatio);
         this.zoomSpeed = Mathf.Lerp(this.minZoomSpeed, this.maxZoomSpeed, distanceRatio);
 

@@ -20,9 +20,9 @@ public class PingPongPosition : MonoBehaviour
     IEnumerator PingPongOnce()
     {
         yield return StartCoroutine(DoFromTo(fromPosition, toPosition));
-        yield return new WaitForSeconds(waitTime);
+        yield return useUnscaledTime ? (object)new WaitForSecondsRealtime(waitTime) : new WaitForSeconds(waitTime);
         yield return StartCoroutine(DoFromTo(toPosition, fromPosition));
-        yield return new WaitForSeconds(waitTime);
+        yield return useUnscaledTime ? (object)new WaitForSecondsRealtime(waitTime) : new WaitForSeconds(waitTime);
     }
 
     void OnEnable()
@@ -45,9 +45,9 @@ public class PingPongPosition : MonoBehaviour
         while (true)
         {
             yield return StartCoroutine(DoFromTo(fromPosition, toPosition));
-            yield return new WaitForSeconds(waitTime);
+            yield return useUnscaledTime ? (object)new WaitForSecondsRealtime(waitTime) : new WaitForSeconds(waitTime);
             yield return StartCoroutine(DoFromTo(toPosition, fromPosition));
-            yield return new WaitForSeconds(waitTime);
+            yield return useUnscaledTime ? (object)new WaitForSecondsRealtime(waitTime) : new WaitForSeconds(waitTime);
         }
     }
 

@@ -35,9 +35,9 @@ public class PingPongRotation : MonoBehaviour
         while (true)
         {
             yield return StartCoroutine(DoFromTo(fromRotation, toRotation));
-            yield return new WaitForSeconds(waitTime);
+            yield return useUnscaledTime ? (object)new WaitForSecondsRealtime(waitTime) : new WaitForSeconds(waitTime);
             yield return StartCoroutine(DoFromTo(toRotation, fromRotation));
-            yield return new WaitForSeconds(waitTime);
+            yield return useUnscaledTime ? (object)new WaitForSecondsRealtime(waitTime) : new WaitForSeconds(waitTime);
         }
     }
 

@@ -60,7 +60,7 @@ public partial class PlayerData : MonoBehaviour
 	int _selectedBallSkinIndex;
 	/// <summary>
 	/// Coins earned while logged out or while a sync failed. They are persisted under "cachedCoins"
-	/// and sent to GameSparks in DoAfterLoginSync.
+	/// and sent to GameSparks with the next coin sync or in DoAfterLoginSync.
 	/// </summary>
 	int _cachedCoins; //local currency gotten before the game sparks lock
 	int _cachedGems; //local currency to synchronize when the player logs in
@@ -188,7 +188,7 @@ public partial class PlayerData : MonoBehaviour
 												WWW wwwForLocation = new WWW(url);
 												yield return wwwForLocation;
 												JSONNode json = JSON.Parse(wwwForLocation.text);
-												JSONNode jsonData = json["data"];
+												JSONNode jsonData = json != null ? json["data"] : null;
 												if(jsonData != null && jsonData["url"] != null)
 												{
 													JSONNode location = jsonData["url"];
@@ -198,6 +198,7 @@ public partial class PlayerData : MonoBehaviour
 													if (www.error != null)
 									 				{
 									 					image.texture = defaultProfileTexture;
+														www.Dispose();
 													}
 													else
 													{
@@ -1053,7 +1054,7 @@ public partial class PlayerData : MonoBehaviour
 		
 		if(lhs == rhs)
 		{
-			return instance.levelUpData[lhs];
+			return new LevelUpData{ coinAmount = 0, shakeAmount = 0, maxReleaseForce = 0 };
 		}
 		else
 		{
@@ -1266,7 +1267,7 @@ public partial class PlayerData : MonoBehaviour
 		
 		
 		new GameSparks.Api.Requests.LogEventRequest_gemsCollected()
-			.Set_gems(count)
+			.Set_gems(count + instance._cachedGems)
 			.Send((r) =>
 			{
 				if(r.HasErrors)
@@ -1277,8 +1278,8 @@ public partial class PlayerData : MonoBehaviour
 				}
 				else
 				{
-					// On success the server's total replaces the local gem balance, and the cache
-					// is cleared because it has been counted.
+					// The cached gems went with this sync, so on success the server's total
+					// replaces the local gem balance and the cache is cleared.
 					PlayerData.SetLocalGemCount((int)r.ScriptData.GetDouble("gems").Value);
 					PlayerData.SetCachedGems(0);
 				}
@@ -1372,7 +1373,7 @@ public partial class PlayerData : MonoBehaviour
 		else
 		{
 			new GameSparks.Api.Requests.LogEventRequest_coinsCollected()
-				.Set_coins(count)
+				.Set_coins(count + instance._cachedCoins)
 				.Send((r) =>
 					{
 						if(r.HasErrors)

@@ -189,7 +189,7 @@ public class TileDataDescription {
     }
 
     public void SetHasCollider(int x, int z, bool val) {
-        hasCollider[x + (z * tilesX)] = true;
+        hasCollider[x + (z * tilesX)] = val;
     }
 
     public void SetTile(int x, int z, TileType tile) {

@@ -56,6 +56,9 @@ public class TutorialHand : MonoBehaviour
 			cumTime += Time.deltaTime;
 		}
 
+		if(LevelManager.instance.player == null)
+			yield break;
+
 		while(true)
 		{
 			handSprite.enabled = false;

@@ -28,6 +28,8 @@ namespace GoogleMobileAds.Api
 		public static bool FailToLoad;
 		/// <summary>Test hook: how many interstitials have been shown.</summary>
 		public static int ShownCount;
+		/// <summary>Test hook: how many interstitials have been made and not destroyed.</summary>
+		public static int LiveCount;
 
 		public event EventHandler<EventArgs> OnAdClosed;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -36,6 +38,7 @@ namespace GoogleMobileAds.Api
 
 		public InterstitialAd(string adUnitId)
 		{
+			LiveCount++;
 		}
 
 		public void LoadAd(AdRequest request)
@@ -70,6 +73,7 @@ namespace GoogleMobileAds.Api
 		public void Destroy()
 		{
 			loaded = false;
+			LiveCount--;
 		}
 	}
 }

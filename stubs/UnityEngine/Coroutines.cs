@@ -1,5 +1,6 @@
-// Stand-in for Unity's coroutine types (YieldInstruction, WaitForSeconds, WaitForEndOfFrame,
-// Coroutine, AsyncOperation, CustomYieldInstruction) and the scheduler that resumes coroutines.
+// Stand-in for Unity's coroutine types (YieldInstruction, WaitForSeconds, WaitForSecondsRealtime,
+// WaitForEndOfFrame, Coroutine, AsyncOperation, CustomYieldInstruction) and the scheduler that
+// resumes coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +14,14 @@ namespace UnityEngine
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+
+	/// <summary>Resumes once this much unscaled time has passed (so it runs on while Time.timeScale is 0).</summary>
+	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+	{
+		readonly float until;
+		public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
+		public override bool keepWaiting { get { return Time.unscaledTime < until; } }
 	}
 
 	/// <summary>Resumes at the end of the frame, after LateUpdate.</summary>

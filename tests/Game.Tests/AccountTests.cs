@@ -137,6 +137,21 @@ public class AccountTests : ServerTest
 		Assert.Equal(0, PlayerData.GetInt("cachedGems"));
 		Assert.Equal("", PlayerData.GetCachedBoughtSkinsJSON());
 		Assert.Equal("120", MenuManager.instance.socialHUD.coinsText.text);
+
+		// A failed sync caches what it carried; the next one takes the cache along.
+		Replies.Remove("coinsCollected");
+		Replies.Remove("gemsCollected");
+		PlayerData.AddCoins(5);
+		PlayerData.SyncGems(2);
+		Wait(0.1f);
+		Replies["coinsCollected"] = "\"scriptData\":{\"coins\":127}";
+		Replies["gemsCollected"] = "\"scriptData\":{\"gems\":36}";
+		PlayerData.AddCoins(2);
+		PlayerData.SyncGems(1);
+		Wait(0.1f);
+		Assert.Equal("7", Str(Requests("coinsCollected")[^1], "coins"));
+		Assert.Equal("3", Str(Requests("gemsCollected")[^1], "gems"));
+		Assert.Equal(0, PlayerData.GetInt("cachedCoins") + PlayerData.GetInt("cachedGems"));
 		NoErrors();
 	}
 

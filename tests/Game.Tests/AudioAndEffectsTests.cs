@@ -165,13 +165,14 @@ public class AudioAndEffectsTests : GameTest
 		Image spinner = Get<Image>("LoadingScreen.spinner");
 		Sprite[] sprites = spinner.GetComponent<ImageSpritesheetAnimator>().sprites;
 		Assert.Equal(new Vector2(0.25f, 0.25f), sheet.mainTextureScale);
-		// The portal steps through its 4x4 sheet a tile each 0.1 s, along a row, then the row below.
+		// The portal steps through its 4x4 sheet a tile each 0.1 s, along a row, then the row below,
+		// from the top row (offset 0.75) down to the bottom one (0).
 		Until(() => sheet.mainTextureOffset);
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < 16; i++)
 		{
 			Vector2 from = sheet.mainTextureOffset;
 			Assert.InRange(Until(() => sheet.mainTextureOffset), 6, 7);
-			Vector2 next = from.x < 0.7f ? new Vector2(from.x + 0.25f, from.y) : new Vector2(0f, from.y > 0.3f ? from.y - 0.25f : 1f);
+			Vector2 next = from.x < 0.7f ? new Vector2(from.x + 0.25f, from.y) : new Vector2(0f, from.y > 0.1f ? from.y - 0.25f : 0.75f);
 			Assert.Equal(next, sheet.mainTextureOffset);
 		}
 		// The loading spinner shows its sprites in turn, 0.2 s each; the finish glow scrolls.
@@ -208,6 +209,12 @@ public class AudioAndEffectsTests : GameTest
 		Time.timeScale = 0;
 		Wait(0.5f);
 		Assert.Equal(90, diamond.transform.eulerAngles.y, 0.5);
+		// On unscaled time it swings on while paused: there, its wait, and back.
+		diamond.GetComponent<PingPongRotation>().useUnscaledTime = true;
+		diamond.SetActive(false);
+		diamond.SetActive(true);
+		Wait(3.2f);
+		Assert.Equal(0, diamond.transform.eulerAngles.y, 0.5);
 		Time.timeScale = 1;
 
 		// The gate's coin indicator bobs half a unit up and back.
@@ -220,6 +227,12 @@ public class AudioAndEffectsTests : GameTest
 		Wait(0.75f);
 		Assert.Equal(3.5, bob.transform.localPosition.y, 0.01);
 		Wait(2f);
+		Assert.Equal(3, bob.transform.localPosition.y, 0.01);
+		bob.GetComponent<PingPongPosition>().useUnscaledTime = true;
+		Time.timeScale = 0;
+		bob.SetActive(false);
+		bob.SetActive(true);
+		Wait(3.2f);
 		Assert.Equal(3, bob.transform.localPosition.y, 0.01);
 		NoErrors();
 	}

@@ -63,6 +63,12 @@ public class CameraTests : GameTest
 		Vector3 look = (ball - Cam.transform.position).normalized;
 		Near(1f, Vector3.Dot(look, Cam.transform.forward), 0.001f);
 		Assert.NotEqual(before.eulerAngles.y, Cam.transform.rotation.eulerAngles.y);
+
+		// A level without a camera spline skips the round trip and goes on at once.
+		LevelManager.instance.level.cameraSpline = null;
+		bool after = false;
+		Cam.StartLevelRoundTrip(() => after = true);
+		Assert.True(after);
 		NoErrors();
 	}
 

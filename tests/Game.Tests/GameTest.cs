@@ -27,6 +27,7 @@ public abstract class GameTest
 		Advertisement.TestResult = ShowResult.Finished;
 		InterstitialAd.FailToLoad = false;
 		InterstitialAd.ShownCount = 0;
+		InterstitialAd.LiveCount = 0;
 		Program.Boot();
 	}
 

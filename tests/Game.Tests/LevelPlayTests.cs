@@ -93,6 +93,10 @@ public class LevelPlayTests : GameTest
 		Send("PlayerTap", "OnMouseUp");
 		Assert.Equal(0, S.moveIndex);
 		Assert.False(P.IsMoving());
+		// In super mode a press counts no move, so a short drag gives none back.
+		LevelManager.instance.superModeActive = true;
+		Launch(new Vector3(0, 0, -0.3f));
+		Assert.Equal(0, S.moveIndex);
 	}
 
 	[Fact]
@@ -247,6 +251,10 @@ public class LevelPlayTests : GameTest
 		Assert.Equal(80, Get<LevelFinishArea>("FinishArea").particles.maxParticles);
 		Wait(8);
 		Assert.True(MenuManager.instance.levelEndMenu.IsShown());
+		// Rolling out of the finish and back in ends nothing again.
+		int coins = PlayerData.GetCoinCount();
+		Send("FinishArea", "OnTriggerEnter", "Player");
+		Assert.Equal(coins, PlayerData.GetCoinCount());
 		NoErrors();
 	}
 

@@ -225,26 +225,31 @@ public class LivesAndAdsTests : GameTest
 		Assert.Equal(1, InterstitialAd.ShownCount);
 		Wait(0.1f);
 
-		// Due on the fourth call with nothing loaded: the count then runs below zero for good.
+		// Each replaced ad is destroyed, shown or failed.
+		Assert.Equal(1, InterstitialAd.LiveCount);
+
+		// Due on the fourth call with nothing loaded: it stays due until one has loaded.
 		for (int i = 0; i < 4; i++)
 			show();
 		InterstitialAd.FailToLoad = false;
 		Wait(0.1f);
-		for (int i = 0; i < 8; i++)
+		show();
+		Assert.Equal(2, InterstitialAd.ShownCount);
+		for (int i = 0; i < 7; i++)
 			show();
-		Assert.Equal(1, InterstitialAd.ShownCount);
+		Assert.Equal(3, InterstitialAd.ShownCount);
 		Assert.Equal(16, after);
 
 		Skip(300);
 		show();
-		Assert.Equal(2, InterstitialAd.ShownCount);
+		Assert.Equal(4, InterstitialAd.ShownCount);
 		show();
-		Assert.Equal(2, InterstitialAd.ShownCount);
+		Assert.Equal(4, InterstitialAd.ShownCount);
 
 		PlayerData.SetHasAdsRemoved();
 		Skip(300);
 		show();
-		Assert.Equal(2, InterstitialAd.ShownCount);
+		Assert.Equal(4, InterstitialAd.ShownCount);
 		Assert.Equal(19, after);
 		NoErrors();
 	}

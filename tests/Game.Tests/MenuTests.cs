@@ -91,6 +91,16 @@ public class MenuTests : GameTest
 		fade.HideInstantly();
 		Assert.Equal(down, fade.rectTransform.anchoredPosition3D);
 		Assert.Equal(0f, fade.canvasGroup.alpha);
+
+		// Shown again while it fades out, it stays in place.
+		fade.Show();
+		Wait(0.45f);
+		fade.Hide();
+		Wait(0.2f);
+		fade.Show();
+		Wait(0.45f);
+		Assert.Equal(home, fade.rectTransform.anchoredPosition3D);
+		Assert.Equal(1f, fade.canvasGroup.alpha);
 		NoErrors();
 	}
 

@@ -143,7 +143,10 @@ public class StartAndMapTests : ServerTest
 	public void DiamondOnceADayAskedOnce()
 	{
 		PlayerData.SetReceiveNotifications(false);
+		// A last level played beyond the map puts the diamond over its last button.
+		PlayerData.SetLastLevelPlayed(30);
 		ToMap();
+		Assert.Equal(Buttons[23].transform.position + Vector3.up * 4.5f, Find("DailyDiamond").transform.position);
 		Tap("DailyDiamond");
 		Wait(1);
 		Assert.Equal(6, PlayerData.GetGemCount());
