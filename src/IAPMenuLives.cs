@@ -43,7 +43,7 @@ public class IAPMenuLives : PopupMenu
                                                        PlayerData.StoreAssets.INFINITE_LIVES,
                                                        () => 
 		{
-			infiniteLivesButton.gameObject.SetActive(false);
+			infiniteLivesButton.SetActive(false);
 		});
         MenuManager.instance.normalPurchaseMenu.Open();
 	}

@@ -83,16 +83,13 @@ public class IAPMenuSkins : PopupMenu
 	{
 		_ballSkinButtons = GetComponentsInChildren<BallSkinButton>();
 
-		int num = 0;
-
 		// Skin data is taken in the same order as the child buttons, so button i shows skin i.
 		for (int i = 0; i < _ballSkinButtons.Length; i++)
 		{
-			var go = Instantiate(PlayerData.GetBallSkinData(num).prefab.gameObject) as GameObject;
-			go.transform.SetParent(_ballSkinButtons[num].sphereContainer, false);
+			var go = Instantiate(PlayerData.GetBallSkinData(i).prefab.gameObject) as GameObject;
+			go.transform.SetParent(_ballSkinButtons[i].sphereContainer, false);
 			var pd = go.GetComponent<PlayerDecoration>();
 			pd.ChangeToUI();
-			num++;
 		}
 		buttons.SetActive(false);
 	}

@@ -118,11 +118,11 @@ public class LevelEndMenu : Menu
 			}
 			else
 			{
-				Leaderboard leaderboard1 = new Leaderboard();
-				leaderboard1.entries = new List<Leaderboard.Entry>(1);
+				Leaderboard offlineLeaderboard = new Leaderboard();
+				offlineLeaderboard.entries = new List<Leaderboard.Entry>(1);
 				Leaderboard.Entry entry = new Leaderboard.Entry("You", string.Empty, 1, PlayerData.GetLevelScoreFromDevice(currentStats.levelIndex));
-				leaderboard1.entries.Add(entry);
-				levelLeaderboard.SetLevelLeaderboard(leaderboard1, ApplicationManager.instance.currentLevelIndex);
+				offlineLeaderboard.entries.Add(entry);
+				levelLeaderboard.SetLevelLeaderboard(offlineLeaderboard, ApplicationManager.instance.currentLevelIndex);
 				LeanTween.delayedCall(lbNewEntryWaitTime, delegate() {
 					levelLeaderboard.SetAndAnimateNewLevelScoreIfHigher(finalScore + moveBonus, currentStats.oldScore);
 					MenuManager.instance.socialHUD.SetTotalScore();					

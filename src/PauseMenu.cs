@@ -40,10 +40,10 @@ public class PauseMenu : Menu
 
         LeanTween.alpha(curtain.rectTransform, 0, showTime).useEstimatedTime = true;
         // Curtain is disabled only after the fade-out has run for showTime.
-        LeanTween.delayedCall(showTime, new System.Action(() =>
+        LeanTween.delayedCall(showTime, () =>
         {
             curtain.enabled = false;
-        }));
+        });
         MenuManager.instance.inGameHUD.Show();
         MenuManager.instance.socialHUD.Hide();
 

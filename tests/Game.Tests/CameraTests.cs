@@ -2,7 +2,7 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 20: the level's PanZoomCamera and the map's MapCamera.</summary>
+/// <summary>The level's PanZoomCamera and the map's MapCamera.</summary>
 public class CameraTests : GameTest
 {
 	static PanZoomCamera Cam { get { return LevelManager.instance.panZoomCamera; } }

@@ -2,7 +2,7 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 4-6: aim and launch, coins, level objects.</summary>
+/// <summary>Aim and launch, coins, level objects.</summary>
 public class LevelPlayTests : GameTest
 {
 	static Player P { get { return LevelManager.instance.player; } }

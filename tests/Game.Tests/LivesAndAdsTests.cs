@@ -5,7 +5,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 10 and 19: lives (loss, regeneration, refills, infinite lives) and ads.</summary>
+/// <summary>Lives (loss, regeneration, refills, infinite lives) and ads.</summary>
 public class LivesAndAdsTests : GameTest
 {
 	static IAPMenuLives Lives { get { return MenuManager.instance.menuLives; } }

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 11 and 12: the gem shop with billing, and the paged skin shop with gem purchases.</summary>
+/// <summary>The gem shop with billing, and the paged skin shop with gem purchases.</summary>
 public class ShopTests : GameTest
 {
 	static MenuManager Menus { get { return MenuManager.instance; } }
