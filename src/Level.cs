@@ -87,8 +87,7 @@ public class Level : MonoBehaviour
 	/// </summary>
 	public void CalculateBounds()
 	{
-		// Set by the first non-empty tile, despite the name.
-		bool first = false;
+		bool boundsStarted = false;
 		for(int x = 0 ; x < tileData.tilesX ; x++)
 		{
 			for(int z = 0 ; z < tileData.tilesZ ; z++)
@@ -96,10 +95,10 @@ public class Level : MonoBehaviour
 				if(tileData.GetTile(x, z) != TileType.EMPTY)
 				{
 					Vector3 tilePos = tileData.GetTilePosition(x, z);
-					if(!first)
+					if(!boundsStarted)
 					{
 						bounds = new Bounds(tilePos, Vector3.one);
-						first = true;
+						boundsStarted = true;
 
 					}
 					else

@@ -310,10 +310,10 @@ public class TileDataDescription {
         int x = minX;
         int z = minZ;
         TileType tile = GetTile(x, z);
-        // Lower-left corner (minX, minZ). An existing wall running through it becomes an inner
+        // Lower-left corner (minX, minZ). An existing wall facing FORWARD or RIGHT becomes an inner
         // corner. An existing corner may become a straight wall or a diagonal inner corner. Any
-        // other tile becomes a fresh LEFT_BACK corner. Floor is kept, because this cell is already
-        // inside another room.
+        // other tile becomes a fresh LEFT_BACK corner. Floor and inner corners are kept, because
+        // this cell is already inside another room.
         switch(tile) {
             case TileType.WALL: {
                 if(HasAttributes(x, z, TileAttributes.FORWARD)) {
@@ -674,8 +674,7 @@ public class TileDataDescription {
             OverwriteAttributes(maxX - 1, maxZ - 1, TileAttributes.RIGHT_FORWARD);
         }
 
-        int x = 0;
-        x = minX + 1;
+        int x = minX + 1;
         int z = minZ;
         // Bottom ring row. A wall here meets the new wall at right angles and becomes a corner.
         // Any other non-empty tile becomes a wall facing FORWARD, toward the removed area. EMPTY
@@ -872,7 +871,7 @@ public class TileDataDescription {
             for(int z = 0; z < tilesZ - 1; ++z) {
                 
                 if(!HasCollider(x, z) && IsInnerCornerOrCorner(GetTile(x, z))) {
-                    int topDist = -1;
+                    int runEndZ = -1;
                     TileType checkTile = GetTile(x, z + 1);
                     
                     // A run is only followed when the next tile is not a wall running across this
@@ -886,14 +885,14 @@ public class TileDataDescription {
                                 break;
                             }
                             if(IsInnerCornerOrCorner(checkTile)) {
-                                topDist = lZ;
+                                runEndZ = lZ;
                                 break;
                             }
                             SetHasCollider(x, lZ, true);
                         }
                     }
                     
-                    int rightDist = -1;
+                    int runEndX = -1;
                     checkTile = GetTile(x + 1, z);
                     
                     if(!IsInnerCornerOrCorner(checkTile) && !(checkTile == TileType.WALL && (HasAttributes(x + 1, z, TileAttributes.RIGHT) || HasAttributes(x + 1, z, TileAttributes.LEFT)))) {
@@ -903,7 +902,7 @@ public class TileDataDescription {
                                 break;
                             }
                             if(IsInnerCornerOrCorner(checkTile)) {
-                                rightDist = lX;
+                                runEndX = lX;
                                 break;
                             }
                             SetHasCollider(lX, z, true);
@@ -924,21 +923,21 @@ public class TileDataDescription {
                             sideOffset = 1;
                         }
                     }
-                    if(topDist != -1) {
+                    if(runEndZ != -1) {
                         Vector3 currentPos = GetTilePosition(x, z);
-                        Vector3 toPos = GetTilePosition(x, topDist);
+                        Vector3 toPos = GetTilePosition(x, runEndZ);
                         
-                        Vector3 taps = (toPos - currentPos).normalized;
+                        Vector3 runDirection = (toPos - currentPos).normalized;
                         // Inner corners have no wall at their centre, so the collider starts half
                         // a tile (2.5) further along the run. The far end is pulled back the same
                         // way for inner or secret corners. Example: an inner corner at z = 0 and
                         // an inner corner at z = 3 give a run from 2.5 to 12.5, length 10, centred
                         // at 7.5.
                         if(currentTile == TileType.INNER_CORNER || currentTile == TileType.DIAGONAL_INNER_CORNER) {
-                            currentPos += taps * OBJECT_SNAP;
+                            currentPos += runDirection * OBJECT_SNAP;
                         }
-                        if(GetTile(x, topDist) == TileType.INNER_CORNER || GetTile(x, topDist) == TileType.DIAGONAL_INNER_CORNER || HasAttributes(x, topDist, TileAttributes.SECRET)) {
-                            toPos -= taps * OBJECT_SNAP;
+                        if(GetTile(x, runEndZ) == TileType.INNER_CORNER || GetTile(x, runEndZ) == TileType.DIAGONAL_INNER_CORNER || HasAttributes(x, runEndZ, TileAttributes.SECRET)) {
+                            toPos -= runDirection * OBJECT_SNAP;
                         }
                         
                         BoxCollider collider = DoCollider(x, z);
@@ -946,9 +945,9 @@ public class TileDataDescription {
                         Vector3 dir = toPos - currentPos;
                         collider.transform.position = currentPos + dir/2f;
                         if(currentTile != TileType.DIAGONAL_INNER_CORNER) { 
-                            collider.transform.position += Vector3.right * (float)sideOffset * 2.3f;
+                            collider.transform.position += Vector3.right * sideOffset * 2.3f;
                         } else { 
-                            collider.transform.position -= Vector3.right * (float)sideOffset * 2.3f;
+                            collider.transform.position -= Vector3.right * sideOffset * 2.3f;
                         } 
                         // Colliders are 1 unit thick and OBJECT_SNAP (2.5) tall, centred at y =
                         // 1.25, so they span from the floor up to 2.5.
@@ -958,16 +957,16 @@ public class TileDataDescription {
                         collider.transform.parent = generatedData.colliderContainer;
                     }
 
-                    if(rightDist != -1) {
+                    if(runEndX != -1) {
                         Vector3 currentPos = GetTilePosition(x, z);
-                        Vector3 toPos = GetTilePosition(rightDist, z);
-                        Vector3 taps = (toPos - currentPos).normalized;
+                        Vector3 toPos = GetTilePosition(runEndX, z);
+                        Vector3 runDirection = (toPos - currentPos).normalized;
                         
                         if(currentTile == TileType.INNER_CORNER || currentTile == TileType.DIAGONAL_INNER_CORNER) {
-                            currentPos += taps * OBJECT_SNAP;
+                            currentPos += runDirection * OBJECT_SNAP;
                         }
-                        if(GetTile(rightDist, z) == TileType.INNER_CORNER || GetTile(rightDist, z) == TileType.DIAGONAL_INNER_CORNER || HasAttributes(rightDist, z, TileAttributes.SECRET)) {
-                            toPos -= taps * OBJECT_SNAP;
+                        if(GetTile(runEndX, z) == TileType.INNER_CORNER || GetTile(runEndX, z) == TileType.DIAGONAL_INNER_CORNER || HasAttributes(runEndX, z, TileAttributes.SECRET)) {
+                            toPos -= runDirection * OBJECT_SNAP;
                         }
 
                         BoxCollider collider = DoCollider(x, z);
@@ -975,9 +974,9 @@ public class TileDataDescription {
                         Vector3 dir = toPos - currentPos;
                         collider.transform.position = currentPos + dir/2f;
                         if(currentTile != TileType.DIAGONAL_INNER_CORNER) { 
-                            collider.transform.position += Vector3.forward * (float)sideOffset * 2.3f;
+                            collider.transform.position += Vector3.forward * sideOffset * 2.3f;
                         } else { 
-                            collider.transform.position -= Vector3.forward * (float)sideOffset * 2.3f;
+                            collider.transform.position -= Vector3.forward * sideOffset * 2.3f;
                         }
                         collider.transform.position += Vector3.up * 1.25f;
                         collider.size = new Vector3(dir.magnitude, OBJECT_SNAP, 1f);
@@ -1000,15 +999,15 @@ public class TileDataDescription {
             secretCollider.isTrigger = true;
             
             Vector3 between = toPos - fromPos;
-            Vector3 siz = between;
-            siz.y = 2f;
+            Vector3 size = between;
+            size.y = 2f;
             Vector3 fwd = between.normalized;
             Vector3 rgt = Vector3.Cross(fwd, Vector3.up);
-            siz += fwd * 5f;
-            siz += rgt;
-            secretCollider.size = siz;
+            size += fwd * TILE_SIZE;
+            size += rgt;
+            secretCollider.size = size;
             secretCollider.transform.parent = generatedData.colliderContainer;
-            secretCollider.transform.position = fromPos + between / 2f - (rgt * (float)offsetMul) * 2f;
+            secretCollider.transform.position = fromPos + between / 2f - rgt * offsetMul * 2f;
             
             SecretTrigger trig = secretCollider.gameObject.AddComponent<SecretTrigger>();
             trig.secretContainer = generatedData.secretContainer.gameObject;
@@ -1051,9 +1050,9 @@ public class TileDataDescription {
     /// which helps find a wall collider in the scene.
     /// </summary>
     public BoxCollider DoCollider(int x, int z) {
-        GameObject cc = GameObject.Instantiate(tileSet.wallColliderPrefab);
-        cc.name = "WallCollider" + x + "x" + z;
-        return cc.GetComponent<BoxCollider>();
+        GameObject colliderObject = GameObject.Instantiate(tileSet.wallColliderPrefab);
+        colliderObject.name = "WallCollider" + x + "x" + z;
+        return colliderObject.GetComponent<BoxCollider>();
     }
     
     public void GenerateTileObjects(GeneratedTileData generatedData) {
