@@ -123,7 +123,7 @@ public class LevelManager : MonoBehaviour
 
 		int levelIndex = ApplicationManager.instance.currentLevelIndex;
 		bool willLevelUp = PlayerData.WillLevelUpWithCoinCount(coins);
-		bool completedWorld = PlayerData.CheckAndSetCompletedNewWorld(levelIndex);
+		bool completedWorld = PlayerData.IsNewWorldCompleted(levelIndex);
 
 		LevelEndMenu endMenu = MenuManager.instance.levelEndMenu;
 		if(willLevelUp)

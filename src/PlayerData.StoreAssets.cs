@@ -46,7 +46,7 @@ public partial class PlayerData : MonoBehaviour
             "Full Lives", // name
             "Gives full lives", // description
             "fullLives", // item id
-            7, // number of currencies in the pack
+            MAX_LIFE_COUNT, // number of currencies in the pack
             "life", // the currency associated with this pack
             new PurchaseWithVirtualItem (GEM_CURRENCY.ItemId, 5)
         );

@@ -734,7 +734,7 @@ public partial class PlayerData : MonoBehaviour
 					if(board.entries[i].value.HasValue && board.entries[i].value.Value < deviceLvlScore)
 					{
 						board.entries.Insert(i, new Leaderboard.Entry()
-						{ playerName = PlayerData.PlayerName(), facebookId = FacebookUserID(), rank = (i + 1), value = (long) deviceLvlScore });
+						{ playerName = PlayerData.PlayerName(), facebookId = FacebookUserID(), rank = (i + 1), value = deviceLvlScore });
 						
 						// Only ranks after the insertion point move. For example, inserting at
 						// index 2 gives rank 3, and the old rank-3 entry becomes 4.
@@ -752,7 +752,7 @@ public partial class PlayerData : MonoBehaviour
 				if(!inserted)
 				{
 					// No lower entry was found, so the player goes last with rank Count + 1.
-					board.entries.Add(new Leaderboard.Entry{ playerName = PlayerData.PlayerName(), facebookId = FacebookUserID(), rank = (board.entries.Count + 1), value = (long) deviceLvlScore});
+					board.entries.Add(new Leaderboard.Entry{ playerName = PlayerData.PlayerName(), facebookId = FacebookUserID(), rank = (board.entries.Count + 1), value = deviceLvlScore});
 				}
 			}
 			return board;
@@ -844,7 +844,7 @@ public partial class PlayerData : MonoBehaviour
 						{
 							// The player is appended last with rank Count + 1, using the device total
 							// score.
-							board.entries.Add(new Leaderboard.Entry{ playerName = PlayerData.PlayerName(), facebookId = PlayerData.FacebookUserID(), rank = (board.entries.Count + 1), value = (long) PlayerData.GetInt("totalScore") });
+							board.entries.Add(new Leaderboard.Entry{ playerName = PlayerData.PlayerName(), facebookId = PlayerData.FacebookUserID(), rank = (board.entries.Count + 1), value = PlayerData.GetInt("totalScore") });
 						}
 						
 						callback(board);
@@ -971,7 +971,7 @@ public partial class PlayerData : MonoBehaviour
       					onSuccess();
       		});
 	}
-	public static bool CheckAndSetCompletedNewWorld(int withLevelIndex)
+	public static bool IsNewWorldCompleted(int withLevelIndex)
 	{
 		int firstWorldIndex = ApplicationManager.instance.GetWorldIndex(withLevelIndex);
 		int secondWorldIndex = ApplicationManager.instance.GetWorldIndex(withLevelIndex + 1);
@@ -1059,12 +1059,12 @@ public partial class PlayerData : MonoBehaviour
 		else
 		{
 			LevelUpData diffData = new LevelUpData();
-			LevelUpData minusData = instance.levelUpData[lhs];
-			LevelUpData basicData = instance.levelUpData[rhs];
-			diffData.coinAmount = minusData.coinAmount - basicData.coinAmount;
-			diffData.coinMagnetismRange = minusData.coinMagnetismRange - basicData.coinMagnetismRange;
-			diffData.maxReleaseForce = minusData.maxReleaseForce - basicData.maxReleaseForce;
-			diffData.shakeAmount = minusData.shakeAmount - basicData.shakeAmount;
+			LevelUpData lhsData = instance.levelUpData[lhs];
+			LevelUpData rhsData = instance.levelUpData[rhs];
+			diffData.coinAmount = lhsData.coinAmount - rhsData.coinAmount;
+			diffData.coinMagnetismRange = lhsData.coinMagnetismRange - rhsData.coinMagnetismRange;
+			diffData.maxReleaseForce = lhsData.maxReleaseForce - rhsData.maxReleaseForce;
+			diffData.shakeAmount = lhsData.shakeAmount - rhsData.shakeAmount;
 			
 			return diffData;
 		}
@@ -1073,9 +1073,9 @@ public partial class PlayerData : MonoBehaviour
 	{
 		return instance.levelUpData[GetBallLevelIndex()];
 	}
-	public static BallSkinData GetBallSkinData(int level)
+	public static BallSkinData GetBallSkinData(int skinIndex)
 	{
-		return instance.ballSkinData[Mathf.Clamp(level, 0, instance.ballSkinData.Length - 1)];
+		return instance.ballSkinData[Mathf.Clamp(skinIndex, 0, instance.ballSkinData.Length - 1)];
 	}
 	public static BallSkinData GetCurrentBallSkin()
 	{
@@ -1144,11 +1144,11 @@ public partial class PlayerData : MonoBehaviour
 		{
 			// The stored form is {"array":[{"gems":n,"skin":i},...]}. New purchases are appended
 			// to the existing array.
-			JSONObject obj = JSONObject.Create(cachedData);
-			JSONObject arr = obj.GetField("array");
+			JSONObject cacheData = JSONObject.Create(cachedData);
+			JSONObject arr = cacheData.GetField("array");
 			arr.list.Add(boughtSkin);
 
-			PlayerData.SetCachedBoughtSkinsJSON(obj.ToString());
+			PlayerData.SetCachedBoughtSkinsJSON(cacheData.ToString());
 		}
 		else
 		{
@@ -1324,19 +1324,19 @@ public partial class PlayerData : MonoBehaviour
 						if(scoreLead.GetDouble("score").HasValue)
 							onSuccess((long) scoreLead.GetDouble("score").Value);
 						else
-							onSuccess((long) PlayerData.GetInt("totalScore"));
+							onSuccess(PlayerData.GetInt("totalScore"));
 					}
 					else
 					{
 						//BACK UP
-						onSuccess((long) PlayerData.GetInt("totalScore"));
+						onSuccess(PlayerData.GetInt("totalScore"));
 					}
 				}
 			);
 		}
 		else
 		{
-			onSuccess((long) GetInt("totalScore"));
+			onSuccess(GetInt("totalScore"));
 		}
 	}
 	
@@ -1801,7 +1801,7 @@ public partial class PlayerData : MonoBehaviour
 		}
 	}
 	
-	void OnUnexpectedStoreError(int i)
+	void OnUnexpectedStoreError(int errorCode)
 	{
 		MenuManager.instance.loadingScreenTransparent.HideInstantly();
 		SoomlaStore.StopIabServiceInBg();
@@ -1837,13 +1837,13 @@ public partial class PlayerData : MonoBehaviour
 		}
 
 		int currentLevelUpDataIndex = 0;
-		int cachedCoins = GetCoinCount();
+		int coinCount = GetCoinCount();
 
 		// Finds the highest level whose next threshold is not above the balance. For example, with
 		// thresholds 0, 1000 and 2500 and 1200 coins, the ball level is 1.
 		for(; currentLevelUpDataIndex < instance.levelUpData.Length - 1; ++currentLevelUpDataIndex)
 		{
-			if(instance.levelUpData[currentLevelUpDataIndex + 1].coinAmount > cachedCoins)
+			if(instance.levelUpData[currentLevelUpDataIndex + 1].coinAmount > coinCount)
 			{
 				break;
 			}
@@ -1881,7 +1881,7 @@ public partial class PlayerData : MonoBehaviour
 		}
 		else
 		{
-			AfterFailedLogin();
+			AfterLoginAttempt();
 		}
 	}
 	
@@ -1898,7 +1898,7 @@ public partial class PlayerData : MonoBehaviour
 					if(response.HasErrors)
 					{
 						//ERROR
-						AfterFailedLogin();
+						AfterLoginAttempt();
 						
 							MenuManager.instance.loginFailedMenu.Show();
 					}
@@ -1924,20 +1924,20 @@ public partial class PlayerData : MonoBehaviour
 				if(response.HasErrors)
 				{
 					//ERROR
-					AfterFailedLogin();
+					AfterLoginAttempt();
 				}
 				else
 				{
 					_loggedIn = true;
 					
-					// On success this still goes through AfterFailedLogin, which marks login done
+					// On success this also goes through AfterLoginAttempt, which marks login done
 					// and runs the cloud sync.
-					AfterFailedLogin();
+					AfterLoginAttempt();
 				}
 			});
 	}
 	
-	void AfterFailedLogin()
+	void AfterLoginAttempt()
 	{
 		// Set early so that Update and social checks can proceed even when the login failed.
 		_loginCodeDone = true;
@@ -1948,7 +1948,7 @@ public partial class PlayerData : MonoBehaviour
 	
 	IEnumerator DoAfterLoginSync(Action afterLogin)
 	{
-		bool levelDone = false;
+		bool detailsDone = false;
 
 		string boughtSkinsJSON = GetCachedBoughtSkinsJSON();
 	    GameSparks.Api.Requests.AccountDetailsRequest detailsRequest = new GameSparks.Api.Requests.AccountDetailsRequest();
@@ -1967,14 +1967,14 @@ public partial class PlayerData : MonoBehaviour
 		{
 			if(!r.HasErrors)
 			{
-				double? cloudLastLevelCompleted = r.ScriptData.GetDouble("lastLevelUnlocked");
-				if(cloudLastLevelCompleted.HasValue)
+				double? cloudLastLevelUnlocked = r.ScriptData.GetDouble("lastLevelUnlocked");
+				if(cloudLastLevelUnlocked.HasValue)
 				{
-					PlayerData.SetLastLevelUnlocked((int) cloudLastLevelCompleted.Value);
+					PlayerData.SetLastLevelUnlocked((int) cloudLastLevelUnlocked.Value);
 					
 					// Only checks whether a world was completed. The returned value is not used
 					// here.
-					CheckAndSetCompletedNewWorld(GetLastLevelUnlocked());
+					IsNewWorldCompleted(GetLastLevelUnlocked());
 				}
 				
 				GSData boughtSkins = r.ScriptData.GetGSData("skinsBought");
@@ -1990,7 +1990,7 @@ public partial class PlayerData : MonoBehaviour
 					}
 				}
 
-				// The skin cache is cleared whether or not the request succeeded.
+				// The skin cache is cleared whether or not skinsBought came back.
 				SetCachedBoughtSkinsJSON(string.Empty);
 				
 				string nextRegenTime = r.ScriptData.GetString("nextRegenTime");
@@ -2019,7 +2019,7 @@ public partial class PlayerData : MonoBehaviour
 				}
 			}
 			
-			levelDone = true;
+			detailsDone = true;
 		});
 
 		// The coin, gem and details requests run in parallel. The loop below waits for all three
@@ -2067,7 +2067,7 @@ public partial class PlayerData : MonoBehaviour
 						gemsDone = true;
 					});
 					
-		while(!levelDone || !coinsDone || !gemsDone)
+		while(!detailsDone || !coinsDone || !gemsDone)
 			yield return new WaitForEndOfFrame();
 			
 		// Listeners run before the new balances are applied below, so they see the old coin and

@@ -159,7 +159,7 @@ public class LevelEndTests : GameTest
 		Call("WorldCompletedMenu", "ClaimReward");
 		Assert.Equal(gems + 1, PlayerData.GetGemCount());
 		Assert.False(world.IsShown());
-		Assert.False(PlayerData.CheckAndSetCompletedNewWorld(19));
+		Assert.False(PlayerData.IsNewWorldCompleted(19));
 
 		SetLives(0);
 		Call("LevelEndMenu", "MenuButton");

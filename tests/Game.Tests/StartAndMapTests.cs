@@ -209,12 +209,12 @@ public class StartAndMapTests : ServerTest
 	public void NewWorldOnlyOnFirstCompletionOfLastLevel()
 	{
 		Wait(3);
-		Assert.True(PlayerData.CheckAndSetCompletedNewWorld(19));
-		Assert.False(PlayerData.CheckAndSetCompletedNewWorld(18));
-		Assert.False(PlayerData.CheckAndSetCompletedNewWorld(20));
+		Assert.True(PlayerData.IsNewWorldCompleted(19));
+		Assert.False(PlayerData.IsNewWorldCompleted(18));
+		Assert.False(PlayerData.IsNewWorldCompleted(20));
 		PlayerData.SetLastLevelUnlocked(20);
-		Assert.False(PlayerData.CheckAndSetCompletedNewWorld(19));
-		Assert.True(PlayerData.CheckAndSetCompletedNewWorld(39));
+		Assert.False(PlayerData.IsNewWorldCompleted(19));
+		Assert.True(PlayerData.IsNewWorldCompleted(39));
 	}
 
 	/// <summary>The map's buttons, once left, are no longer unlocked by a login; the next map's are.</summary>
