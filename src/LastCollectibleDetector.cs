@@ -130,9 +130,6 @@ public class LastCollectibleDetector : MonoBehaviour
             Vector3 dir = diff.normalized;
             float dist = diff.magnitude;
 
-            Vector3 playerDir = _player.rigidbody.velocity.normalized;
-            float dot = Vector3.Dot(dir, playerDir);
-
             while (_player.rigidbody.velocity.magnitude > playerMinSpeed && ShouldDoSlowdown() && !collectible.IsCollected() && timeInSlowdown < maxTimeInSlowdown)
             {
                 diff = colliderPos - transform.position;

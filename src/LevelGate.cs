@@ -116,25 +116,23 @@ public class LevelGate : TriggerTarget
 		_audio.Play();
 	}
 
-	IEnumerator RotateGate(Transform gate, Vector3 from, Vector3 to)
+	IEnumerator RotateGate(Transform gate, Vector3 start, Vector3 change)
 	{
 		float cumTime = 0;
 		Vector3 euler = Vector3.zero;
-		Quaternion rot = Quaternion.identity;
 		// Rotation runs over openTime seconds. The final set after the loop guarantees the exact
 		// end rotation.
 		while(cumTime <= openTime)
 		{
 			float t = cumTime/openTime;
 
-			euler = MathUtils.EaseInOutSine(from, to, t);
-			rot = Quaternion.Euler(euler);
-			gate.rotation = rot;
+			euler = MathUtils.EaseInOutSine(start, change, t);
+			gate.rotation = Quaternion.Euler(euler);
 
 			yield return new WaitForEndOfFrame();
 			cumTime += Time.deltaTime;
 		}
-		gate.rotation = Quaternion.Euler(MathUtils.EaseInOutSine(from, to, 1));
+		gate.rotation = Quaternion.Euler(MathUtils.EaseInOutSine(start, change, 1));
 
 	}
 

@@ -208,13 +208,12 @@ public class MapCamera : MonoBehaviour
     }
 
 	/// <summary>
-    /// Retrieves the world position of a touch by the touch index from the Input.touches array.
+    /// Retrieves the viewport position of a touch by the touch index from the Input.touches array.
 	/// </summary>
 	/// <param name="touchIndex">Touch index from Input.</param>
-	/// <returns>Normalized world position of the touch.</returns>
-    static Vector2 GetWorldInputPos(int touchIndex)
+	/// <returns>Viewport position of the touch, from 0 to 1.</returns>
+    static Vector2 GetViewportInputPos(int touchIndex)
     {
-        // Despite the name, this returns viewport coordinates from 0 to 1, not world positions.
         return Camera.main.ScreenToViewportPoint(Input.touches[touchIndex].position);
     }
 

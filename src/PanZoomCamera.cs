@@ -219,8 +219,8 @@ public class PanZoomCamera : MonoBehaviour
                 if (!this._zooming && Input.touchCount == 2)
                 {
                     this._zooming = true;
-                    this._touchStartPositions[0] = GetWorldInputPos(0);
-                    this._touchStartPositions[1] = GetWorldInputPos(1);
+                    this._touchStartPositions[0] = GetViewportInputPos(0);
+                    this._touchStartPositions[1] = GetViewportInputPos(1);
                 }
                 else if (this._zooming && Input.touchCount != 2)
                 {
@@ -272,12 +272,12 @@ public class PanZoomCamera : MonoBehaviour
                         // Pinch distances are in viewport units, so spreading fingers lowers the
                         // distance and zooms in; the start points are updated each frame, making
                         // the change incremental.
-                        float prevDistance = Vector2.Distance(this._touchStartPositions[0], this._touchStartPositions[1]);
-                        float currentDistance = Vector2.Distance(GetWorldInputPos(0), GetWorldInputPos(1));
-                        this.currentDistance += (prevDistance - currentDistance) * zoomSpeed * targetHeight;
+                        float prevPinchDistance = Vector2.Distance(this._touchStartPositions[0], this._touchStartPositions[1]);
+                        float pinchDistance = Vector2.Distance(GetViewportInputPos(0), GetViewportInputPos(1));
+                        this.currentDistance += (prevPinchDistance - pinchDistance) * zoomSpeed * targetHeight;
                         this.currentDistance = Mathf.Clamp(this.currentDistance, this.minDist, this.maxDist);
-                        this._touchStartPositions[0] = GetWorldInputPos(0);
-                        this._touchStartPositions[1] = GetWorldInputPos(1);
+                        this._touchStartPositions[0] = GetViewportInputPos(0);
+                        this._touchStartPositions[1] = GetViewportInputPos(1);
                     }
                     else if (this._checkingOutLevel)
                     {
@@ -310,8 +310,8 @@ public class PanZoomCamera : MonoBehaviour
         {
             // Border is 10% of the screen on each side; dragging inside it zooms out at 10 units
             // per second up to maxDist.
-            int borderHorThreshold = (int)((float)Screen.height * 0.1f);
-            int borderVerThreshold = (int)((float)Screen.width * 0.1f);
+            int borderHorThreshold = (int)(Screen.height * 0.1f);
+            int borderVerThreshold = (int)(Screen.width * 0.1f);
 
             Vector3 mousePos = Input.mousePosition;
 
@@ -327,8 +327,7 @@ public class PanZoomCamera : MonoBehaviour
         Player player = LevelManager.instance.player;
         if (player != null && player.rigidbody != null)
         {
-            bool isMoving = player.IsMoving();
-            if (isMoving)
+            if (player.IsMoving())
             {
                 // A moving player always overrides any panned target at the end of the frame.
                 this._target = player.transform.position;
@@ -342,17 +341,17 @@ public class PanZoomCamera : MonoBehaviour
         // Update lerps back from the offset position.
         if (this._shakeThisFrame)
         {
-            float cur = this.shakeAmount * this._shakePercentage;
-            Vector3 shakeOffset = new Vector3(UnityEngine.Random.Range(-cur, cur), 0, UnityEngine.Random.Range(-cur, cur));
+            float maxShakeOffset = this.shakeAmount * this._shakePercentage;
+            Vector3 shakeOffset = new Vector3(UnityEngine.Random.Range(-maxShakeOffset, maxShakeOffset), 0, UnityEngine.Random.Range(-maxShakeOffset, maxShakeOffset));
             transform.position += shakeOffset;
             this._shakeThisFrame = false;
         }   
     }
 
     /// <summary>
-    /// Returns viewport coordinates from 0 to 1, not world coordinates.
+    /// Returns viewport coordinates from 0 to 1.
     /// </summary>
-    static Vector2 GetWorldInputPos(int touchIndex)
+    static Vector2 GetViewportInputPos(int touchIndex)
     {
         return Camera.main.ScreenToViewportPoint(Input.GetTouch(touchIndex).position);
     }

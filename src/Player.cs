@@ -159,11 +159,11 @@ public class Player : MonoBehaviour
         lineRenderer = GetComponent<LineRenderer>();
         rigidbody = GetComponent<Rigidbody>();
 
-        int aimLineLayer = LayerMask.NameToLayer("Collectible");
-        int requiredAimLineLayer = LayerMask.NameToLayer("RequiredCollectible");
+        int collectibleLayer = LayerMask.NameToLayer("Collectible");
+        int requiredCollectibleLayer = LayerMask.NameToLayer("RequiredCollectible");
         int ignoreLayer = LayerMask.NameToLayer("Ignore Raycast");
 
-        int collectiblesLayerMask = 1 << aimLineLayer | 1 << requiredAimLineLayer | 1 << ignoreLayer;
+        int collectiblesLayerMask = 1 << collectibleLayer | 1 << requiredCollectibleLayer | 1 << ignoreLayer;
         // 268435455 has the low 28 bits set, so the XOR leaves layers 0-27 minus the collectible
         // and Ignore Raycast layers; layers 28-31 are never hit by the aim ray.
         _aimLineLayerMask = 268435455 ^ collectiblesLayerMask;
@@ -218,11 +218,11 @@ public class Player : MonoBehaviour
     {
 
         PanZoomCamera cam = LevelManager.instance.panZoomCamera;
-        float velocity = rigidbody.velocity.magnitude;
+        float speed = rigidbody.velocity.magnitude;
 
         // Volume scales linearly with speed up to volumeDropAtSpeed; with minVolume 0 and the
         // default 5, a speed of 2.5 gives half of maxVolume.
-        rollAudio.volume = Mathf.Lerp(minVolume, maxVolume, Mathf.Clamp01(velocity / volumeDropAtSpeed));
+        rollAudio.volume = Mathf.Lerp(minVolume, maxVolume, Mathf.Clamp01(speed / volumeDropAtSpeed));
 
         if (IsMoving() && !rollAudio.isPlaying)
         {
@@ -334,8 +334,8 @@ public class Player : MonoBehaviour
             }
         }
 
-        // The whole Update runs before the aiming return, so the magnet range is refreshed only
-        // while aiming.
+        // This comes after the aiming returns, so the magnet range is refreshed only while aiming
+        // with a drag of at least minDragDistance.
         float magnetRange = PlayerData.GetCurrentLevelUpData().coinMagnetismRange;
         coinMagnet.SetRange(magnetRange + mainCollider.radius); // note, the actual sphere gets smaller obviously, need to account for this. 
     }

@@ -12,13 +12,13 @@ public class TimedTrigger : BaseTrigger
 	/// </summary>
 	IEnumerator Start() 
 	{
-		TriggerTarget tt = GetComponent<TriggerTarget>();
-		tt.Register(this);
+		TriggerTarget target = GetComponent<TriggerTarget>();
+		target.Register(this);
 		yield return new WaitForSeconds(firstTime);
 		
-		while(tt != null)
+		while(target != null)
 		{
-			tt.DoTrigger();
+			target.DoTrigger();
 			yield return new WaitForSeconds(time);
 		}
 	}
