@@ -173,9 +173,7 @@ public class AdsManager : MonoBehaviour
 	{
 		instance = this;
 		
-		string id = null;
-		id = "UNITY_ADS_GAME_ID";
-		Advertisement.Initialize(id, false);
+		Advertisement.Initialize("UNITY_ADS_GAME_ID", false);
 		
 		// Must run before ShowInterstitial, which calls interstitial.IsLoaded() without a null
 		// check.

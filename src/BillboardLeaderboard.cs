@@ -33,7 +33,7 @@ public class BillboardLeaderboard : MonoBehaviour
 	{
 		// Unhooks from login and logout so callbacks do not reach a disabled object.
 		PlayerData.RemoveFromAfterFacebookLogin(SetLeaderboard);
-		PlayerData.RemoveFromAfterLogout(HideLeaderboards);
+		PlayerData.RemoveFromAfterFacebookLogout(HideLeaderboards);
 	}
 
 	void SetLeaderboard()

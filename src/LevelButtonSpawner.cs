@@ -126,7 +126,7 @@ public class LevelButtonSpawner : MonoBehaviour
 	{
 		PlayerData.RemoveFromAfterAllLogins(UnlockLevels);
 		PlayerData.RemoveFromAfterFacebookLogin(GetLevelProgressLeaderboards);
-		PlayerData.RemoveFromAfterLogout(DisableAvatars);
+		PlayerData.RemoveFromAfterFacebookLogout(DisableAvatars);
 	}
 
 	void UnlockLevels ()
@@ -168,15 +168,15 @@ public class LevelButtonSpawner : MonoBehaviour
 					counter++;
 			}
 
-			long highestValue = 0;
+			long playerValue = 0;
 			foreach (var entry in leaderboard.entries)
 			{
 				if (entry.facebookId == PlayerData.FacebookUserID())
-					highestValue = (long)entry.value;
+					playerValue = (long)entry.value;
 			}
 
 			// The player's own leaderboard value unlocks that many levels from the start.
-			for (int i = 0; i < highestValue && i < levelButtons.Length; i++)
+			for (int i = 0; i < playerValue && i < levelButtons.Length; i++)
 				levelButtons[i].SetUnlocked();
 
 		});

@@ -147,7 +147,7 @@ public partial class PlayerData : MonoBehaviour
 	public static void RemoveFromAfterFacebookLogin(Action afterLogin) { instance.AfterFacebookLogin -= afterLogin; }
 	
 	public static void AddToAfterFacebookLogout(Action afterLogout) { instance.AfterFacebookLogout += afterLogout; }
-	public static void RemoveFromAfterLogout(Action afterLogout) { instance.AfterFacebookLogout -= afterLogout; }
+	public static void RemoveFromAfterFacebookLogout(Action afterLogout) { instance.AfterFacebookLogout -= afterLogout; }
 
 
 

@@ -23,7 +23,7 @@ public class TutorialHand : MonoBehaviour
 		if(cumTime >= moveTime + stayTime)
 		{
 			transform.localPosition = _originalPosition;
-			LeanTween.moveLocal(gameObject, transform.localPosition - Vector3.forward * (5), moveTime).setEase(LeanTweenType.easeInOutSine);
+			LeanTween.moveLocal(gameObject, transform.localPosition - Vector3.forward * 5, moveTime).setEase(LeanTweenType.easeInOutSine);
 			newCumTime = 0;
 		}
 		else
@@ -31,7 +31,6 @@ public class TutorialHand : MonoBehaviour
 			newCumTime = cumTime;	
 		}
 
-		Vector3 offset = transform.position - transform.TransformPoint(_originalPosition) + Vector3.up * (LevelManager.instance.player.trailHeight);
         // The line's second point tracks the hand with its local x removed, so the drawn line
         // stays on x = 0.
         LevelManager.instance.player.lineRenderer.SetPosition(1, transform.localPosition - new Vector3(transform.localPosition.x, 0, 0) );
